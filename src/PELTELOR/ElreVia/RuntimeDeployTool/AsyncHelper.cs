@@ -89,7 +89,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             this Task task,
             IProgressCallback progress = null,
             CancellationTokenSource tokenSource = null,
-            bool bThrowException = true)
+            bool throwExceptions = true)
         {
             // Requiring a token source alongside progress is checked here, but neither argument is
             // used again in this method.
@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 Application.DoEvents();
             }
 
-            CheckAsyncResultAndThrowExceptionIf(task, bThrowException);
+            CheckAsyncResultAndThrowExceptionIf(task, throwExceptions);
         }
 
         /// <summary>

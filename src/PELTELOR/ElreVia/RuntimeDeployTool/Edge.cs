@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.RuntimeDeployTool.Device;
-using PELTELOR.ElreVia.RuntimeDeployTool.Helper;
 
 namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
@@ -446,7 +445,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             Package package = this.PackageMgmt.FindPackageByName("elreviaedge");
             // Only a package with dpkg status "ii" (installed) counts. Half-installed or removed
             // states are treated as absent.
-            return package != null && package.Status == PackageStatus.ii ? package : null;
+            return package != null && package.Status == InstallationStatus.Installed ? package : null;
         }
 
         /// <summary>

@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// </summary>
         /// <param name="str"> The string to check.</param>
         /// <returns>The new string.</returns>
-        public static string EmptyIfNull(string str)
+        public static string EmptyIfNull(this string str)
         {
             return str == null ? "" : str;
         }

@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             Package packageByName = PackageMgmt.FindPackageByName("cockpit");
             // The web interface needs cockpit; if it is missing or not fully installed the user is
             // asked whether to install it.
-            if (packageByName == null || packageByName.Status != PackageStatus.Installed)
+            if (packageByName == null || packageByName.Status != InstallationStatus.Installed)
             {
                 string caption = Resources.LicenseServer_CockpitDialog_Title;
                 // Declining leaves the license server installed without the web interface and
@@ -171,7 +171,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             // read again before the web packages are added.
             PackageMgmt.RefreshPackageList();
             packageByName = PackageMgmt.FindPackageByName("cockpit");
-            if (packageByName != null && packageByName.Status == PackageStatus.Installed)
+            if (packageByName != null && packageByName.Status == InstallationStatus.Installed)
             {
                 if (!InstallWbmLicensing())
                 {

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 using PELTELOR.ElreVia.Core.Components;
 using System.IO;
-using PELTELOR.ElreVia.RuntimeDeployTool.GUI;
 
 namespace PELTELOR.ElreVia.RuntimeDeployTool
 {

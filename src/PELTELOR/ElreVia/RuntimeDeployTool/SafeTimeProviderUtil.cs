@@ -24,64 +24,64 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// Update an InitVars setting. If no setting exists, create it.
         /// </summary>
         /// <typeparam name="T">Type of the settings value.</typeparam>
-        /// <param name="current">List of all current settings.</param>
-        /// <param name="newValue">New value of the setting.</param>
+        /// <param name="settingLines">List of all current settings.</param>
+        /// <param name="val">New value of the setting.</param>
         /// <param name="settingName">Name of the setting.</param>
-        public static void UpdateInitVarsSetting<T>(List<string> current, T newValue, string settingName)
+        public static void UpdateInitVarsSetting<T>(List<string> settingLines, T val, string settingName)
         {
             // Matches the first line that begins with the setting name. Only that first line is
             // replaced, and any later lines with the same name are left as they are.
             if (
-                !current.Any(l => l.StartsWith(settingName))
+                !settingLines.Any(l => l.StartsWith(settingName))
                 )
             {
                 // A new setting goes at the end of the list, e.g. "CYCLETIME=1000".
-                current.Add(string.Format("{0}={1}", settingName, newValue));
+                settingLines.Add(string.Format("{0}={1}", settingName, val));
                 return;
             }
 
-            var index = current.FindIndex(str => str.StartsWith(settingName));
-            current[index] = string.Format("{0}={1}", settingName, newValue);
+            var index = settingLines.FindIndex(str => str.StartsWith(settingName));
+            settingLines[index] = string.Format("{0}={1}", settingName, val);
         }
 
         /// <summary> 
         /// Update a systemd setting. If no setting exists, create it.
         /// </summary>
         /// <typeparam name="T">Type of the settings value.</typeparam>
-        /// <param name="current">List of all current settings.</param>
-        /// <param name="newValue">New value of the setting.</param>
+        /// <param name="settingLines">List of all current settings.</param>
+        /// <param name="val">New value of the setting.</param>
         /// <param name="settingName">Name of the setting.</param>
-        public static void UpdateSystemdVariable<T>(List<string> current, T newValue, string settingName)
+        public static void UpdateSystemdVariable<T>(List<string> settingLines, T val, string settingName)
         {
             // The header must equal "[Service]" exactly, with no surrounding whitespace.
-            var serviceIndex = current.FindIndex(l => l == "[Service]");
+            var serviceIndex = settingLines.FindIndex(l => l == "[Service]");
             if (serviceIndex == -1)
             {
                 // If there is no header, one is added at the top so the variable always sits
                 // inside a Service section.
-                current.Insert(0, "[Service]");
+                settingLines.Insert(0, "[Service]");
                 serviceIndex = 0;
             }
 
             // delete the entry if already exists
             if (
-                current.Any(l => l.StartsWith("Environment=" + settingName + "="))
+                settingLines.Any(l => l.StartsWith("Environment=" + settingName + "="))
                 )
             {
                 // Only the first matching Environment line is removed before the new one is
                 // written.
-                var settingIndex = current.FindIndex(l => l.StartsWith("Environment=" + settingName + "="));
-                current.RemoveAt(settingIndex);
+                var settingIndex = settingLines.FindIndex(l => l.StartsWith("Environment=" + settingName + "="));
+                settingLines.RemoveAt(settingIndex);
             }
 
-            if (serviceIndex == current.Count)
+            if (serviceIndex == settingLines.Count)
             {
-                current.Add(string.Format("Environment={0}={1}", settingName, newValue));
+                settingLines.Add(string.Format("Environment={0}={1}", settingName, val));
             } else
             {
                 // The entry goes directly under the header, e.g. "Environment=PRIORITY=80", so the
                 // most recently written variable comes first in the section.
-                current.Insert(serviceIndex + 1, string.Format("Environment={0}={1}", settingName, newValue));
+                settingLines.Insert(serviceIndex + 1, string.Format("Environment={0}={1}", settingName, val));
             }
         }
     }

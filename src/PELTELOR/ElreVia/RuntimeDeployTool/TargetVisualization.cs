@@ -4,7 +4,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.RuntimeDeployTool.GUI;
 
 namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
@@ -96,7 +95,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public override bool IsDeviceMatch(DeviceInfo deviceInfo)
         {
-            return deviceInfo.DeviceArch == Architecture.X64 || deviceInfo.DeviceArch == Architecture.ARM64 || deviceInfo.DeviceArch == Architecture.ARM32;
+            return deviceInfo.DeviceArch == Architecture.AMD64 || deviceInfo.DeviceArch == Architecture.ARM64 || deviceInfo.DeviceArch == Architecture.ARM32;
         }
 
         public override void SetIsInstallable(DeviceInfo deviceInfo)

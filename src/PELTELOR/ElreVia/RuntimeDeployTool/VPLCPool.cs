@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.RuntimeDeployTool.Device;
-using PELTELOR.ElreVia.RuntimeDeployTool.Properties;
 using PELTELOR.ElreVia.RuntimeDeployTool.Views;
 using ELREVIA.VirtualPlcCommunicator;
 using Renci.SshNet.Common;

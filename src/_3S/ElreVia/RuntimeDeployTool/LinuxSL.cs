@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using _3S.ElreVia.RuntimeDeployTool.Device;
-using Architecture = _3S.ElreVia.RuntimeDeployTool.Device.Architecture;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
+using Architecture = PELTELOR.ElreVia.RuntimeDeployTool.Device.Architecture;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	/// <summary>
 	/// ELREVIA Runtime für Linux 

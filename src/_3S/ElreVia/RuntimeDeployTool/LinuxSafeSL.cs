@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.RuntimeDeployTool.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.RuntimeDeployTool {
+namespace PELTELOR.ElreVia.RuntimeDeployTool {
     /// <summary>
     /// Safe controller package for x86 Linux, installed from the i386 delivery folder.
     /// </summary>
@@ -25,7 +25,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
         protected override List<InitProcessType> CompatibleInitProcesses => new List<InitProcessType>() { InitProcessType.Systemd, InitProcessType.SysV };
 
         public override bool IsDeviceMatch(DeviceInfo deviceInfo) {
-            return (deviceInfo.DeviceArch == Architecture.X86 ||
+            return (deviceInfo.DeviceArch == Architecture.AMD86 ||
                    deviceInfo.DeviceArch == Architecture.AMD86);
         }
 

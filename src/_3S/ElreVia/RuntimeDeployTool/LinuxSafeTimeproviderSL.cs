@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
 using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace _3S.ElreVia.RuntimeDeployTool {
+namespace PELTELOR.ElreVia.RuntimeDeployTool {
     /// <summary>
     /// Time-provider package for x86 Linux. It installs alongside the safe controller from the same
     /// delivery folder and exposes editable service settings.
@@ -30,7 +30,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
         public override string Package_Name => "elreviasafetimeprovider";
 
         public override bool IsDeviceMatch(Device.DeviceInfo deviceInfo) {
-            return (deviceInfo.DeviceArch == Device.Architecture.X86 ||
+            return (deviceInfo.DeviceArch == Device.Architecture.AMD86 ||
                     deviceInfo.DeviceArch == Device.Architecture.AMD86);
         }
 

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 
-using Resources = _3S.ElreVia.RuntimeDeployTool.Resources;
+using Resources = PELTELOR.ElreVia.RuntimeDeployTool.Resources;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	partial class MainUserControl
 	{
@@ -77,7 +77,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainUserControl));
-			this.gb_Login = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_Login = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_Login = new System.Windows.Forms.TableLayoutPanel();
 			this.lbl_Name = new System.Windows.Forms.Label();
 			this.tb_passphrase = new System.Windows.Forms.TextBox();
@@ -87,12 +87,12 @@ namespace _3S.ElreVia.RuntimeDeployTool
 			this.tb_username = new System.Windows.Forms.TextBox();
 			this.lbl_passphrase = new System.Windows.Forms.Label();
 			this.cb_LoginKeyAuth = new System.Windows.Forms.CheckBox();
-			this.gb_Target = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_Target = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_Target = new System.Windows.Forms.TableLayoutPanel();
 			this.lbl_IPAddress = new System.Windows.Forms.Label();
 			this.tb_ipaddress = new System.Windows.Forms.TextBox();
 			this.bt_Scan = new System.Windows.Forms.Button();
-			this.gb_Package = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_Package = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_Package = new System.Windows.Forms.TableLayoutPanel();
 			this.lbl_Version = new System.Windows.Forms.Label();
 			this.btn_Browse = new System.Windows.Forms.Button();
@@ -101,15 +101,15 @@ namespace _3S.ElreVia.RuntimeDeployTool
 			this.label1 = new System.Windows.Forms.Label();
 			this.btPkgInstall = new System.Windows.Forms.Button();
 			this.btPkgUninstall = new System.Windows.Forms.Button();
-			this.gb_AdditionalPackages = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_AdditionalPackages = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_AdditionalPackages = new System.Windows.Forms.TableLayoutPanel();
 			this.bt_AdditionalPackage_Install = new System.Windows.Forms.Button();
 			this.bt_AdditionalPackage_Manage = new System.Windows.Forms.Button();
-			this.gb_System = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_System = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_System = new System.Windows.Forms.TableLayoutPanel();
 			this.btSystem_ShowInfo = new System.Windows.Forms.Button();
 			this.btSystem_RebootTarget = new System.Windows.Forms.Button();
-			this.gb_Runtime = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+			this.gb_Runtime = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
 			this.tblLayout_Runtime = new System.Windows.Forms.TableLayoutPanel();
 			this.btRuntime_Start = new System.Windows.Forms.Button();
 			this.btRaspiCheckHW = new System.Windows.Forms.Button();

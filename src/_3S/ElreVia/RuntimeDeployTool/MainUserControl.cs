@@ -1,7 +1,7 @@
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.RuntimeDeployTool.Data;
-using _3S.ElreVia.RuntimeDeployTool.Views;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.RuntimeDeployTool.Data;
+using PELTELOR.ElreVia.RuntimeDeployTool.Views;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,11 +10,11 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using Resources = _3S.ElreVia.RuntimeDeployTool.Resources;
-using APEnvironment = _3S.ElreVia.RuntimeDeployTool.Data.APEnvironment;
-using _3S.ElreVia.Core.Options;
+using Resources = PELTELOR.ElreVia.RuntimeDeployTool.Resources;
+using APEnvironment = PELTELOR.ElreVia.RuntimeDeployTool.Data.APEnvironment;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	public partial class MainUserControl : UserControl, IHasAssociatedOnlineHelpTopic
 	{

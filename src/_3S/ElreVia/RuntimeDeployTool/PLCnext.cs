@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using _3S.ElreVia.RuntimeDeployTool.Device;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	/// <summary>
 	/// ELREVIA Paket für PLCnext Geräte
@@ -180,7 +180,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
 				// 0.
 				return RemoteCommands2.All((cmd) => cmd.Exitcode == 0);
 			}
-			else if (elrevia_arp.Status != InstalledPackage.PackageStatus.ok)
+			else if (elrevia_arp.Status != InstallationStatus.Installed)
 			{
 				List<RemoteCommand> RemoteCommands2 = GetArpPackageInstallCommands(arpCandidate.ToString(), "");
 				DeviceManager.ExecuteCommands(RemoteCommands2);

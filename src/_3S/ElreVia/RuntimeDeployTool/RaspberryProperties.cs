@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	/// <summary>
 	/// Diese Klasse stellt die zu ändernden Properties der Raspberry PI ELREVIA Runtime dar.

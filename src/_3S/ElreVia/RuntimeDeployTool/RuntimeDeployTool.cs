@@ -1,14 +1,14 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceCommunicationEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.RuntimeDeployTool.Data;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceCommunicationEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.RuntimeDeployTool.Data;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,7 +24,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     public class ElreviaPackageMgmt : DPKGPackageMgmt
     {
@@ -203,61 +203,61 @@ namespace _3S.ElreVia.RuntimeDeployTool
     // Class for command
     public class ExternalEventTaskCommand : IStandardCommand
     {
-        Guid _3S.ElreVia.Core.Commands.ICommand.Category
+        Guid PELTELOR.ElreVia.Core.Commands.ICommand.Category
         {
             get { return UpdateCommandCategory.GUID_COMMAND_CATEGORY; }
         }
 
-        string _3S.ElreVia.Core.Commands.ICommand.Name
+        string PELTELOR.ElreVia.Core.Commands.ICommand.Name
         {
             get { return Resources.ExternalEventTask_Desc; }
         }
 
-        string _3S.ElreVia.Core.Commands.ICommand.Description
+        string PELTELOR.ElreVia.Core.Commands.ICommand.Description
         {
             get { return Resources.ExternalEventTask_Desc; }
         }
 
-        string _3S.ElreVia.Core.Commands.ICommand.ToolTipText
+        string PELTELOR.ElreVia.Core.Commands.ICommand.ToolTipText
         {
             get { return Resources.ExternalEventTask_Desc; }
         }
 
-        Icon _3S.ElreVia.Core.Commands.ICommand.SmallIcon
+        Icon PELTELOR.ElreVia.Core.Commands.ICommand.SmallIcon
         {
             get { return null; }
         }
 
-        Icon _3S.ElreVia.Core.Commands.ICommand.LargeIcon
+        Icon PELTELOR.ElreVia.Core.Commands.ICommand.LargeIcon
         {
             get { return null; }
         }
 
-        bool _3S.ElreVia.Core.Commands.ICommand.Enabled
+        bool PELTELOR.ElreVia.Core.Commands.ICommand.Enabled
         {
             get { return true; }
         }
 
-        string[] _3S.ElreVia.Core.Commands.ICommand.BatchCommand
+        string[] PELTELOR.ElreVia.Core.Commands.ICommand.BatchCommand
         {
             get { return new string[] { "addeventtask" }; }
         }
 
-        string[] _3S.ElreVia.Core.Commands.IStandardCommand.CreateBatchArguments()
+        string[] PELTELOR.ElreVia.Core.Commands.IStandardCommand.CreateBatchArguments()
         {
             // no arguments
             return new string[0];
         }
 
-        void _3S.ElreVia.Core.Commands.ICommand.AddedToUI()
+        void PELTELOR.ElreVia.Core.Commands.ICommand.AddedToUI()
         {
         }
 
-        void _3S.ElreVia.Core.Commands.ICommand.RemovedFromUI()
+        void PELTELOR.ElreVia.Core.Commands.ICommand.RemovedFromUI()
         {
         }
 
-        bool _3S.ElreVia.Core.Commands.ICommand.IsVisible(bool bContextMenu)
+        bool PELTELOR.ElreVia.Core.Commands.ICommand.IsVisible(bool bContextMenu)
         {
             if (!bContextMenu)
             {
@@ -380,7 +380,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
             return null;
         }
 
-        void _3S.ElreVia.Core.Commands.ICommand.ExecuteBatch(string[] arguments)
+        void PELTELOR.ElreVia.Core.Commands.ICommand.ExecuteBatch(string[] arguments)
         {
 
             if (APEnvironment.Engine.Projects.PrimaryProject == null)
@@ -418,7 +418,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
     }
 }
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     public class ParsedImageName
     {
@@ -514,7 +514,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
     }
 }
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     internal class IPHLPAPI
     {
@@ -817,7 +817,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
     }
 }
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     public static class MessageService
     {
@@ -836,7 +836,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
         {
             _onDeviceInfoUpdatedCallbacks.Add(callback);
             //Notify right away that we've registered with latest values.
-            if (!_latestDeviceInfo.Equals(default(global::_3S.ElreVia.RuntimeDeployTool.Device.DeviceInfo)))
+            if (!_latestDeviceInfo.Equals(default(global::PELTELOR.ElreVia.RuntimeDeployTool.Device.DeviceInfo)))
                 callback(_latestDeviceInfo);
         }
 
@@ -909,7 +909,7 @@ namespace _3S.ElreVia.RuntimeDeployTool
     }
 }
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     [TypeGuid("{1970958A-04DE-4BA4-8A70-CBB1D601B416}")]
     public class OptionEditor : IOptionEditor

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using _3S.ElreVia.RuntimeDeployTool.Device;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 
-namespace _3S.ElreVia.RuntimeDeployTool {
+namespace PELTELOR.ElreVia.RuntimeDeployTool {
 
     /// <summary>
     /// Editable view of the time-provider service settings, read from the device on construction
@@ -162,7 +162,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
             // nothing and the defaults are used.
             DeviceManager.ExecuteCommands(cmds);
 
-            settingLines = DeviceManager.GetFileContent(filePath: "/tmp/safetimeprovider.tmp");
+            settingLines = DeviceManager.GetFileContent(filepath: "/tmp/safetimeprovider.tmp");
 
             // Unlike ReadSystemD there is no return here, but with no lines the loop does nothing,
             // so the end result is the same.
@@ -390,12 +390,12 @@ namespace _3S.ElreVia.RuntimeDeployTool {
 
             // upload settings file to target
             var uploaded = DeviceManager.SetFileContent(
-                fileContent: settingLines,
-                filePath: "/tmp/safetimeprovider.tmp"
+                lines: settingLines,
+                filepath: "/tmp/safetimeprovider.tmp"
             );
 
             if (!uploaded) {
-                UpdateMessage.ShowMessage(string.Format(Resources.Error_TransferProduct, Resources.TemporarySaveFile), _3S.ElreVia.Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(string.Format(Resources.Error_TransferProduct, Resources.TemporarySaveFile), PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 return false;
             }
 
@@ -412,7 +412,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
             DeviceManager.ExecuteCommands(c);
 
             if (RCCopyFile.Exitcode != 0) {
-                UpdateMessage.ShowMessage(string.Format(Resources.Error_MovingFile, SYSTEMD_FILE), _3S.ElreVia.Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(string.Format(Resources.Error_MovingFile, SYSTEMD_FILE), PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 return false;
             }
 
@@ -427,7 +427,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
             DeviceManager.ExecuteCommands(cmds);
 
             if (RCReloadService.Exitcode != 0) {
-                UpdateMessage.ShowMessage(Resources.Error_ReloadingService, _3S.ElreVia.Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(Resources.Error_ReloadingService, PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 return false;
             }
 
@@ -504,12 +504,12 @@ namespace _3S.ElreVia.RuntimeDeployTool {
 
             // upload settings file to target
             var uploaded = DeviceManager.SetFileContent(
-                fileContent: settingLines,
-                filePath: "/tmp/safetimeprovider_init-vars"
+                lines: settingLines,
+                filepath: "/tmp/safetimeprovider_init-vars"
             );
 
             if (!uploaded) {
-                UpdateMessage.ShowMessage(string.Format(Resources.Error_TransferProduct, Resources.TemporarySaveFile), _3S.ElreVia.Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(string.Format(Resources.Error_TransferProduct, Resources.TemporarySaveFile), PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 return false;
             }
 
@@ -524,7 +524,7 @@ namespace _3S.ElreVia.RuntimeDeployTool {
             DeviceManager.ExecuteCommands(c);
 
             if (RCCopyFile.Exitcode != 0) {
-                UpdateMessage.ShowMessage(string.Format(Resources.Error_MovingFile, INITD_VARS_FILE), _3S.ElreVia.Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(string.Format(Resources.Error_MovingFile, INITD_VARS_FILE), PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 return false;
             }
 

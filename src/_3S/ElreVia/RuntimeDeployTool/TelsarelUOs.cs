@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using _3S.ElreVia.RuntimeDeployTool.Device;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 
-namespace _3S.ElreVia.RuntimeDeployTool
+namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
 	/// <summary>
 	/// ElreVia Paket für Weidmüller u-OS Geräte

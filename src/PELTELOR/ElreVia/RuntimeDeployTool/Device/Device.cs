@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.PlcServer.Management;
 using PELTELOR.ElreVia.LogicObject;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.RuntimeDeployTool.Communication;
 using Renci.SshNet;
 using System.Windows.Forms;
 

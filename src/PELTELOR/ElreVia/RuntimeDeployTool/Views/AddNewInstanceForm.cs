@@ -1,7 +1,5 @@
 namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 {
-    using Engine.Common;
-    using Engine.Common.Options;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -52,7 +50,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             }
             catch (Exception ex)
             {
-                Messages.UpdateMessage.ShowMessage(string.Format(Resources.Error_AddingInstance, ex.Message), Core.Messages.Severity.Error);
+                UpdateMessage.ShowMessage(string.Format(Resources.Error_AddingInstance, ex.Message), Core.Messages.Severity.Error);
             }
         }
         

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.RuntimeDeployTool.Resources;
 
 namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 {

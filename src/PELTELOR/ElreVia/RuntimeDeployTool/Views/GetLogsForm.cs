@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             }
             else
             {
-                Messages.UpdateMessage.ShowMessage(String.Format(Resources.Error_GetLogs, _logfilenamecmd), Core.Messages.Severity.Warning);
+                UpdateMessage.ShowMessage(String.Format(Resources.Error_GetLogs, _logfilenamecmd), Core.Messages.Severity.Warning);
             }
         }
 

@@ -294,7 +294,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 }
                 else
                 {
-                    UpdateMessage.ShowMessage("... " + line, Severity.Info);
+                    UpdateMessage.ShowMessage("... " + line, Severity.Information);
                 }
             }
         }

@@ -5,7 +5,6 @@ using ELREVIA.VirtualPlcCommunicator;
 using System.Collections.Generic;
 using System.ComponentModel;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.RuntimeDeployTool.Engine;
 using System.Drawing;
 
 namespace PELTELOR.ElreVia.RuntimeDeployTool.Views

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.RuntimeDeployTool.Views
+namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 {
     partial class MainEditorTab_Operation
     {
@@ -26,12 +26,12 @@ namespace _3S.ElreVia.RuntimeDeployTool.Views
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainEditorTab_Operation));
-            this.tableColumnHeader2 = new _3S.ElreVia.Controls.Controls.TableColumnHeader(this.components);
-            this.tableColumnHeader1 = new _3S.ElreVia.Controls.Controls.TableColumnHeader(this.components);
+            this.tableColumnHeader2 = new PELTELOR.ElreVia.Controls.Controls.TableColumnHeader(this.components);
+            this.tableColumnHeader1 = new PELTELOR.ElreVia.Controls.Controls.TableColumnHeader(this.components);
             this.split_container = new System.Windows.Forms.SplitContainer();
             this.panel_left = new System.Windows.Forms.Panel();
             this.panel_vplc = new System.Windows.Forms.Panel();
-            this.gb_vplc = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.gb_vplc = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.dgv_vplc = new System.Windows.Forms.DataGridView();
             this.vplc_col_instance = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.vplc_col_state = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -52,7 +52,7 @@ namespace _3S.ElreVia.RuntimeDeployTool.Views
             this.ts_vplc_export = new System.Windows.Forms.ToolStripButton();
             this.ts_vplc_import = new System.Windows.Forms.ToolStripButton();
             this.panel_services = new System.Windows.Forms.Panel();
-            this.gb_services = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.gb_services = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.dgv_packages = new System.Windows.Forms.DataGridView();
             this.pckg_col_product = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.pckg_col_state = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -66,9 +66,9 @@ namespace _3S.ElreVia.RuntimeDeployTool.Views
             this.panel_right = new System.Windows.Forms.Panel();
             this.panel_save_btn = new System.Windows.Forms.Panel();
             this.bt_save_config = new System.Windows.Forms.Button();
-            this.gb_settings = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.gb_settings = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.pg_settings = new System.Windows.Forms.PropertyGrid();
-            this.gb_actions = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.gb_actions = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.flp_actions = new System.Windows.Forms.FlowLayoutPanel();
             this.bt_open_runtimelog = new System.Windows.Forms.Button();
             this.bt_remove_bootapp = new System.Windows.Forms.Button();
@@ -541,17 +541,17 @@ namespace _3S.ElreVia.RuntimeDeployTool.Views
 
         #endregion
 
-        private _3S.ElreVia.Controls.Controls.TableColumnHeader tableColumnHeader2;
-        private _3S.ElreVia.Controls.Controls.TableColumnHeader tableColumnHeader1;
+        private PELTELOR.ElreVia.Controls.Controls.TableColumnHeader tableColumnHeader2;
+        private PELTELOR.ElreVia.Controls.Controls.TableColumnHeader tableColumnHeader1;
         private System.Windows.Forms.SplitContainer split_container;
         private System.Windows.Forms.ToolStrip miniToolStrip;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox gb_settings;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox gb_settings;
         private System.Windows.Forms.PropertyGrid pg_settings;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox gb_services;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox gb_services;
         private System.Windows.Forms.DataGridView dgv_packages;
         private System.Windows.Forms.ToolStrip ts_services;
         private System.Windows.Forms.ToolStripButton ts_refresh_services;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox gb_vplc;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox gb_vplc;
         private System.Windows.Forms.DataGridView dgv_vplc;
         private System.Windows.Forms.ToolStrip ts_vplc;
         private System.Windows.Forms.ToolStripButton bt_refresh_vplc;
@@ -564,7 +564,7 @@ namespace _3S.ElreVia.RuntimeDeployTool.Views
         private System.Windows.Forms.ToolStripButton ts_stop_all_vplc;
         private System.Windows.Forms.ToolStripButton ts_start_all_package;
         private System.Windows.Forms.ToolStripButton ts_stop_all_package;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox gb_actions;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox gb_actions;
         private System.Windows.Forms.Button bt_save_config;
         private System.Windows.Forms.Button bt_remove_bootapp;
         private System.Windows.Forms.Button bt_open_wbm;

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.RuntimeDeployTool.Device;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 using ELREVIA.VirtualPlcCommunicator;
 
-namespace _3S.ElreVia.RuntimeDeployTool.Views 
+namespace PELTELOR.ElreVia.RuntimeDeployTool.Views 
 {
     using System.IO;
 

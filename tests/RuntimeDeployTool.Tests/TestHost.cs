@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.RuntimeDeployTool.Views;
 using Xunit;
@@ -14,16 +16,43 @@ namespace RuntimeDeployTool.Tests
     {
         private static bool loaded;
 
+        // The device stand-in (stubs/device/device.sh).
+        public const string DeviceAddress = "127.0.0.1";
+        public static readonly int DevicePort = int.Parse(Environment.GetEnvironmentVariable("DEVICE_PORT") ?? "2222");
+        public static readonly string DeviceUser = Environment.GetEnvironmentVariable("DEVICE_USER") ?? "device";
+        public static readonly string DevicePassword = Environment.GetEnvironmentVariable("DEVICE_PASSWORD") ?? "device-pw";
+        public const string DeviceKeyFile = "/var/lib/rdt-device/id_rsa";
+
         public static void Load()
         {
             if (loaded)
                 return;
             // The delivery folders, as the host example takes them: HOST_ROOT_FOLDER or /tmp/rdt-root.
-            string root = System.Environment.GetEnvironmentVariable("HOST_ROOT_FOLDER") ?? "/tmp/rdt-root";
+            string root = Environment.GetEnvironmentVariable("HOST_ROOT_FOLDER") ?? "/tmp/rdt-root";
             System.IO.Directory.CreateDirectory(root);
             PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.RootFolder = root;
             PELTELOR.ElreVia.Host.Host.Load(typeof(MainEditor).Assembly);
             loaded = true;
+        }
+
+        /// <summary>Opens the main editor as the host's default command does.</summary>
+        public static MainEditor OpenEditor()
+        {
+            Load();
+            PELTELOR.ElreVia.Host.Host.RunBatch("update", "Deploy Control SL");
+            return (MainEditor)PELTELOR.ElreVia.Host.Host.Engine.MainFrame.ActiveView;
+        }
+
+        /// <summary>Connects as a user does on the Communication tab: address, port, user, password, Connect.</summary>
+        public static MainEditorTab_Communication Connect(MainEditor editor, string password = null)
+        {
+            var tab = Find<MainEditorTab_Communication>(editor).First();
+            Get<TextBox>(tab, "tb_ipaddress").Text = DeviceAddress;
+            Get<NumericUpDown>(tab, "num_port").Value = DevicePort;
+            Get<TextBox>(tab, "tb_username").Text = DeviceUser;
+            Get<TextBox>(tab, "tb_password").Text = password ?? DevicePassword;
+            Call(tab, "connect");
+            return tab;
         }
 
         public static IEnumerable<T> Find<T>(Control root) where T : Control
@@ -34,6 +63,34 @@ namespace RuntimeDeployTool.Tests
                     yield return (T)child;
                 foreach (T found in Find<T>(child))
                     yield return found;
+            }
+        }
+
+        public static T Get<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        public static object Call(object target, string method, params object[] arguments)
+        {
+            try
+            {
+                return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>Runs a shell command on the device stand-in, outside the plug-in, to check its state.</summary>
+        public static string OnDevice(string command)
+        {
+            using (var client = new Renci.SshNet.SshClient(DeviceAddress, DevicePort, DeviceUser, DevicePassword))
+            {
+                client.Connect();
+                using (var cmd = client.RunCommand("echo '" + DevicePassword + "' | sudo -S -p '' true 2>/dev/null; " + command))
+                    return cmd.Result;
             }
         }
     }

@@ -83,6 +83,35 @@ namespace RuntimeDeployTool.Tests
             }
         }
 
+        /// <summary>
+        /// Runs the action while a timer answers each modal dialog that opens (a message box or a
+        /// form of the plug-in) with the next of the given results, as a user would click.
+        /// Returns the texts of the dialogs answered.
+        /// </summary>
+        public static List<string> Answering(Action action, params DialogResult[] answers)
+        {
+            var answered = new List<string>();
+            var queue = new Queue<DialogResult>(answers);
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
+                    if (dialog == null || queue.Count == 0)
+                        return;
+                    // Mono's message box draws its text itself (field msgbox_text); forms have labels.
+                    var text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(dialog)
+                        ?? string.Join(" ", Find<Label>(dialog).Select(l => l.Text));
+                    answered.Add(dialog.Text + ": " + text);
+                    dialog.DialogResult = queue.Dequeue();
+                };
+                timer.Start();
+                action();
+            }
+            return answered;
+        }
+
         /// <summary>Runs a shell command on the device stand-in, outside the plug-in, to check its state.</summary>
         public static string OnDevice(string command)
         {

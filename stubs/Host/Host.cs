@@ -386,6 +386,15 @@ namespace PELTELOR.ElreVia.Host
             if (bCommit)
             {
                 var key = Tuple.Create(handle, ((MetaObject)metaObject).ObjectGuid);
+                var before = objects[key].Item2 as TaskConfigObject;
+                var after = metaObject.Object as TaskConfigObject;
+                if (before != null && after != null)
+                {
+                    foreach (string name in after.ExternalEvents.Except(before.ExternalEvents))
+                        Console.WriteLine("[Project] External event added: " + name);
+                    foreach (string name in before.ExternalEvents.Except(after.ExternalEvents))
+                        Console.WriteLine("[Project] External event removed: " + name);
+                }
                 objects[key] = Tuple.Create(objects[key].Item1, metaObject.Object);
             }
         }

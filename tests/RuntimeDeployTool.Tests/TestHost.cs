@@ -51,7 +51,18 @@ namespace RuntimeDeployTool.Tests
             Get<NumericUpDown>(tab, "num_port").Value = DevicePort;
             Get<TextBox>(tab, "tb_username").Text = DeviceUser;
             Get<TextBox>(tab, "tb_password").Text = password ?? DevicePassword;
-            Call(tab, "connect");
+            // Without xunit's context: it would wait for the connection's heartbeat (an async void
+            // loop that ends only at disconnect) before the test could end.
+            var context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                Call(tab, "connect");
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
             return tab;
         }
 
@@ -66,9 +77,12 @@ namespace RuntimeDeployTool.Tests
             }
         }
 
+        /// <summary>A field of the target; a Type as target reads a static field.</summary>
         public static T Get<T>(object target, string field)
         {
-            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+            var type = target as Type ?? target.GetType();
+            return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+                .GetValue(target is Type ? null : target);
         }
 
         public static object Call(object target, string method, params object[] arguments)
@@ -79,37 +93,53 @@ namespace RuntimeDeployTool.Tests
             }
             catch (TargetInvocationException e)
             {
-                throw e.InnerException;
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
             }
         }
 
         /// <summary>
         /// Runs the action while a timer answers each modal dialog that opens (a message box or a
-        /// form of the plug-in) with the next of the given results, as a user would click.
-        /// Returns the texts of the dialogs answered.
+        /// form of the plug-in), as a user would, with the next answer: a DialogResult, or an
+        /// Action&lt;Form&gt; that works the dialog itself. Returns the texts of the dialogs answered.
         /// </summary>
-        public static List<string> Answering(Action action, params DialogResult[] answers)
+        public static List<string> Answering(Action action, params object[] answers)
         {
             var answered = new List<string>();
-            var queue = new Queue<DialogResult>(answers);
+            var queue = new Queue<object>(answers);
             var before = Application.OpenForms.Cast<Form>().ToList();
             using (var timer = new Timer { Interval = 200 })
             {
                 timer.Tick += (sender, e) =>
                 {
-                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible && !before.Contains(f));
                     if (dialog == null || queue.Count == 0)
                         return;
+                    before.Add(dialog);
                     // Mono's message box draws its text itself (field msgbox_text); forms have labels.
                     var text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(dialog)
                         ?? string.Join(" ", Find<Label>(dialog).Select(l => l.Text));
                     answered.Add(dialog.Text + ": " + text);
-                    dialog.DialogResult = queue.Dequeue();
+                    var answer = queue.Dequeue();
+                    if (answer is DialogResult)
+                        dialog.DialogResult = (DialogResult)answer;
+                    else // after the tick: Mono runs no timer tick while one is running, and the answer may open a dialog
+                        dialog.BeginInvoke((Action)(() => ((Action<Form>)answer)(dialog)));
                 };
                 timer.Start();
                 action();
             }
             return answered;
+        }
+
+        /// <summary>Answers a file dialog (Mono's) by typing the path and clicking its open button.</summary>
+        public static Action<Form> ChooseFile(string path)
+        {
+            return dialog =>
+            {
+                Find<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                Find<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open").PerformClick();
+            };
         }
 
         /// <summary>Runs a shell command on the device stand-in, outside the plug-in, to check its state.</summary>

@@ -1405,6 +1405,24 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to No connection to the target.
+        /// </summary>
+        internal static string Error_NoConnectionToTarget {
+            get {
+                return ResourceManager.GetString("Error_NoConnectionToTarget", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to No package selected to install..
+        /// </summary>
+        internal static string Error_NoPkgSelectedToInstall {
+            get {
+                return ResourceManager.GetString("Error_NoPkgSelectedToInstall", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to error stopping instance: &apos;{0}&apos;.
         /// </summary>
         internal static string Error_OpenWbm {
@@ -2286,6 +2304,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Setup is not consistent. No ELREVIA Control for Linux ARM SL package of the same version was found..
+        /// </summary>
+        internal static string LinuxSL_CX9020_ARMSLSetupInconsistent {
+            get {
+                return ResourceManager.GetString("LinuxSL_CX9020_ARMSLSetupInconsistent", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to {0}, check Linux SL system architecture.
         ///.
         /// </summary>
@@ -2768,6 +2795,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to {0} {1}@{2}: {3}.
+        /// </summary>
+        internal static string RemoteCommand_ExecutingCommand {
+            get {
+                return ResourceManager.GetString("RemoteCommand_ExecutingCommand", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to (probably warning or mismatching version).
         /// </summary>
         internal static string RemoteCommand_ExitValueMismatch {
@@ -2989,6 +3025,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         internal static string RemoteCommand_PackageRemove_PlcNextElreviaedgeAddonPackage {
             get {
                 return ResourceManager.GetString("RemoteCommand_PackageRemove_PlcNextElreviaedgeAddonPackage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to PackageRemove: Purge.
+        /// </summary>
+        internal static string RemoteCommand_PackageRemove_Purge {
+            get {
+                return ResourceManager.GetString("RemoteCommand_PackageRemove_Purge", resourceCulture);
             }
         }
 
@@ -3400,6 +3445,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Connecting to {0}@{1}....
+        /// </summary>
+        internal static string Taskprogress_Connect_SSH {
+            get {
+                return ResourceManager.GetString("Taskprogress_Connect_SSH", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to TemporarySaveFile.
         /// </summary>
         internal static string TemporarySaveFile {
@@ -3481,6 +3535,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Write Settings to Target.
+        /// </summary>
+        internal static string TV_WriteSettingsFile {
+            get {
+                return ResourceManager.GetString("TV_WriteSettingsFile", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to unknown.
         /// </summary>
         internal static string Unknown_ArchString {
@@ -3504,6 +3567,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         internal static string Version_UnableToDetect {
             get {
                 return ResourceManager.GetString("Version_UnableToDetect", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Could not determine the CPU architecture..
+        /// </summary>
+        internal static string Warning_CouldNotDeterminteCpuArchitecture {
+            get {
+                return ResourceManager.GetString("Warning_CouldNotDeterminteCpuArchitecture", resourceCulture);
             }
         }
 

@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             {
                 if (_Target_ScanDialog == null)
                 {
-                    _Target_ScanDialog = new ScanDialog(TargetName, MacFilters);
+                    _Target_ScanDialog = new ScanDialog(TargetName);
                 }
                 return _Target_ScanDialog;
             }
@@ -517,14 +517,14 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             if (!(this is TargetEdge))
             {
                 // install elreviaedge package on this Target too
-                IPackage edgePkg = GetEdgePackageRemote();
+                Package edgePkg = GetEdgePackageRemote();
                 Version localVersion = GetEdgePackageVersionGreatestLocally();
                 if (localVersion == null)
                 {
                     // edge is not contained in the delivery
                     return;
                 }
-                else if (edgePkg == null || !(edgePkg.vVersion >= localVersion))
+                else if (edgePkg == null || !(new Version(edgePkg.Version.Split('-')[0]) >= localVersion))
                 {
                     if (MessageBox.Show(Resources.Runtime_Dialog_EdgeInstall_Text, Resources.Runtime_Dialog_EdgeInstall_Title, MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
@@ -553,11 +553,11 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 }
             }
         }
-        private IPackage GetEdgePackageRemote()
+        private Package GetEdgePackageRemote()
         {
-            PackageMgmt.DoRefreshPackageList(); // read installed packages
-            IPackage foundPackage = PackageMgmt.FindPackageByName("elreviaedge");
-            if (foundPackage != null && foundPackage.Status == "i")
+            PackageMgmt.RefreshPackageList(); // read installed packages
+            Package foundPackage = PackageMgmt.FindPackageByName("elreviaedge");
+            if (foundPackage != null && foundPackage.Status == InstallationStatus.Installed)
             {
                 return foundPackage;
             }
@@ -568,17 +568,17 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             // try to get path to delivery directory on current machine
             Version foundVersion = null;
             List<Version> versions = new List<Version>();
-            string architecture = PackageMgmt.GetArchitecture();
+            string architecture = Device.DeviceUtils.ArchToString(Device.DeviceManager.DeviceInfo.DeviceArch);
             string strEdgeDir = Path.Combine(new TargetEdge().Package_Directory_Default, "Delivery");
             string searchfile = "elreviaedge_*_" + architecture + Package_FilenameExtension;
             if (Directory.Exists(strEdgeDir))
             {
                 foreach (string filename in Directory.EnumerateFiles(strEdgeDir, searchfile, SearchOption.AllDirectories))
                 {
-                    Package.ParsedPackageName parsed;
+                    ParsedPackageName parsed;
                     if (Package.ParsePackageFileName(filename, out parsed))
                     {
-                        versions.Add(parsed.Version);
+                        versions.Add(new Version(parsed.VersionStr));
                     }
                 }
             }
@@ -591,7 +591,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         private string GetEdgePackageLocallyByVersion(Version version)
         {
             string strEdgeDir = Path.Combine(new TargetEdge().Package_Directory_Default, "Delivery");
-            string architecture = PackageMgmt.GetArchitecture();
+            string architecture = Device.DeviceUtils.ArchToString(Device.DeviceManager.DeviceInfo.DeviceArch);
             List<string> foundFiles = new List<string>();
             string searchfile = "elreviaedge_*_" + version.ToString() + "*_" + architecture + Package_FilenameExtension;
             if (Directory.Exists(strEdgeDir))
@@ -862,8 +862,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                     new RemoteCommand()
                     {
                         CmdType = ConnectionType.SCP,
-                        SCPSourceFileName = Package_Filename,
-                        SCPDestFileName =  Package_Directory_Target,
+                        SCPSourceFilePath = Package_Filename,
+                        SCPDestinationFilePath =  Package_Directory_Target,
                         bCancelOnExitValue = true,
                         bCancelOnErrorOutput = false,
                         Description = Resources.RemoteCommand_PackageInstall_Transfer,
@@ -1199,10 +1199,10 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                     {
                         if (cmd.SCPTransfer == RemoteCommand.SCPType.Upload || cmd.SCPTransfer == RemoteCommand.SCPType.Download)
                         {
-                            cmd.Exitcode = TransferFile(cmd.SCPSourceFileName, cmd.SCPDestFileName, (cmd.SCPTransfer == RemoteCommand.SCPType.Upload), ref cmd.sbErrOutput);
+                            cmd.Exitcode = TransferFile(cmd.SCPSourceFilePath, cmd.SCPDestinationFilePath, (cmd.SCPTransfer == RemoteCommand.SCPType.Upload), ref cmd.sbErrOutput);
                         }else
                         {
-                            cmd.Exitcode = TransferFileStream(cmd.SCPStream, cmd.SCPTransfer == RemoteCommand.SCPType.DownloadStream ? cmd.SCPSourceFileName : cmd.SCPDestFileName, (cmd.SCPTransfer == RemoteCommand.SCPType.UploadStream), ref cmd.sbErrOutput);
+                            cmd.Exitcode = TransferFileStream(cmd.SCPStream, cmd.SCPTransfer == RemoteCommand.SCPType.DownloadStream ? cmd.SCPSourceFilePath : cmd.SCPDestinationFilePath, (cmd.SCPTransfer == RemoteCommand.SCPType.UploadStream), ref cmd.sbErrOutput);
                         }
                     }
                     
@@ -1229,7 +1229,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                         }
                     }
                     string strStdOutput = cmd.sbStdOutput.ToString();
-                    cmd.stdOutput = new string(strStdOutput.Where(c => !Char.IsControl(c)).ToArray());
+                    cmd.stdOutputClean = new string(strStdOutput.Where(c => !Char.IsControl(c)).ToArray());
                     if (!string.IsNullOrWhiteSpace(strStdOutput) && !cmd.bSuppressStdOutput)
                     {
                         foreach (string strLine in strStdOutput.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
@@ -1424,7 +1424,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             };
             Stream stream = new MemoryStream();
             cmd.SCPStream = stream;
-            cmd.SCPSourceFileName = filepath;
+            cmd.SCPSourceFilePath = filepath;
             cmd.Description = Resources.TV_ReadSettingsFile;
             cmd.bSuppressErrOutput = true;
             cmd.bSuppressStdOutput = true;
@@ -1457,7 +1457,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             string content = string.Join("\n", lines);
             Stream stream = new MemoryStream(Encoding.UTF8.GetBytes(content));
             cmd.SCPStream = stream;
-            cmd.SCPDestFileName = filepath;
+            cmd.SCPDestinationFilePath = filepath;
             cmd.Description = Resources.TV_WriteSettingsFile;
             cmd.bSuppressErrOutput = true;
             cmd.bSuppressStdOutput = true;

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public TargetBeagleBoneBlack()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "BeagleBone Black"; } }

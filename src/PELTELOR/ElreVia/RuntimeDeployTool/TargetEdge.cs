@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
 		public TargetEdge()
 		{
-			dpkgMgmt = new DPKGPackageMgmt(this);
+			dpkgMgmt = new DPKGPackageMgmt();
 		}
 
 		public override string TargetName 
@@ -170,8 +170,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 			// Transfer package to target
 			RemoteCommand Cmd_TransferPackage = new RemoteCommand();
 			Cmd_TransferPackage.CmdType = ConnectionType.SCP;
-			Cmd_TransferPackage.SCPSourceFileName = filepath;
-			Cmd_TransferPackage.SCPDestFileName = this.Package_Directory_Target;
+			Cmd_TransferPackage.SCPSourceFilePath = filepath;
+			Cmd_TransferPackage.SCPDestinationFilePath = this.Package_Directory_Target;
 			Cmd_TransferPackage.Description = Resources.RemoteCommand_PackageInstall_Transfer_PlcNextElreviaedgeAddonPackage;
 			Cmds.Add(Cmd_TransferPackage);
 			// DPKG
@@ -209,12 +209,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 		{
 			base.DoPackageRemove();
 
-			PackageMgmt.DoRefreshPackageList();
-			IPackage plcNextAddonPkg = PackageMgmt.FindPackageByName("elreviaedgeaddon:armhf");
+			PackageMgmt.RefreshPackageList();
+			Package plcNextAddonPkg = PackageMgmt.FindPackageByName("elreviaedgeaddon", Device.Architecture.ARM32);
 			if (plcNextAddonPkg != null)
 			{
 				//remove PLCnext depenedency package as well
-				ExecuteCommands(GetPlcNextElreviaedgeAddonPackageRemoveCommands(plcNextAddonPkg.Name));
+				ExecuteCommands(GetPlcNextElreviaedgeAddonPackageRemoveCommands(plcNextAddonPkg.PackageName));
 			}
 
 		}

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         {
             // Package state comes from the updater package management rather than the dpkg
             // database.
-            elreviaPkgMgmt = new ElreviaPackageMgmt(this);
+            elreviaPkgMgmt = new ElreviaPackageMgmt();
         }
 
         public override string TargetName

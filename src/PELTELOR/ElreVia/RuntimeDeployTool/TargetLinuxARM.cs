@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public TargetLinuxARM()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "Linux ARM"; } }

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public TargetLinuxARM64()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName

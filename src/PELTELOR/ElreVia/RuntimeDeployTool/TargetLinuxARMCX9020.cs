@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         public TargetLinuxARMCX9020()
         {
             targetLinuxARM = new TargetLinuxARM();
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "CX9020"; } }
@@ -72,10 +72,10 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             const bool ARMSLdone = true;
             bool bARMSLInstall = false;
 
-            Package.ParsedPackageName ARMSL;
+            ParsedPackageName ARMSL;
             Package.ParsePackageFileName(Package_Filename , out ARMSL );
 
-            Package.ParsedPackageName ARM;
+            ParsedPackageName ARM;
             // The local base package is matched by the SL package's version string, so both must
             // share a version for the lookup to succeed.
             string sPackage_Filename_ARMSLinux_ARM = GetARMSLPackageLocallyByVersion( ARMSL.VersionStr );
@@ -90,12 +90,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             }
 
             // check running version on target.  if same version, don't install, otherwise install
-            IPackage package = this.GetARMSLPackageRemote();
+            Package package = this.GetARMSLPackageRemote();
             if( package != null )
             {
                 // Only an installed base package with exactly the SL version skips the install;
                 // any other version, or no installed package, triggers a full base install.
-                if( package.vVersion == ARMSL.Version )
+                if( new Version(package.Version.Split('-')[0]) == new Version(ARMSL.VersionStr) )
                     bARMSLInstall = false;
                 else
                     bARMSLInstall = true;
@@ -149,13 +149,13 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
 		#region === local helpers ====================================================
 
-        IPackage GetARMSLPackageRemote()
+        Package GetARMSLPackageRemote()
         {
-            PackageMgmt.DoRefreshPackageList();
-            IPackage vPackage = PackageMgmt.FindPackageByName( "elreviacontrol" );
+            PackageMgmt.RefreshPackageList();
+            Package vPackage = PackageMgmt.FindPackageByName( "elreviacontrol" );
             // Status "i" marks an installed package; a package that is only known to dpkg but not
             // installed counts as absent.
-            if( vPackage != null && vPackage.Status == "i" )
+            if( vPackage != null && vPackage.Status == InstallationStatus.Installed )
                 return vPackage;
 
             return null;
@@ -167,7 +167,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
             string strLookFor = "elreviacontrol_*" + strVersion + "*" + Package_FilenameExtension;
             // Every subfolder is searched and each match overwrites the previous one, so with
-            // several matches the last one enumerated wins; with none the result stays empty.
+            // several matches the last one enumerated wins; with none, or without the folder, the
+            // result stays empty.
+            if (System.IO.Directory.Exists( targetLinuxARM.Package_Directory ))
             foreach (string vfile in System.IO.Directory.EnumerateFiles( targetLinuxARM.Package_Directory , strLookFor , System.IO.SearchOption.AllDirectories ))
             {
                 rVersion = vfile;

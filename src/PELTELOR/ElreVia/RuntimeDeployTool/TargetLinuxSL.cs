@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public TargetLinuxSL()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         #region overrides
@@ -53,11 +53,11 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 .TakeWhile(c => Char.IsDigit(c) || c == '.').ToArray());
 
             Version baseVersion = new Version("0.0.0.0");
-            Package.ParsedPackageName parsed;
+            ParsedPackageName parsed;
             if (!Version.TryParse(version, out baseVersion) &&
                 Package.ParsePackageFileName(Path.GetFileName(Package_Filename), out parsed))
             {
-                baseVersion = parsed.Version;
+                baseVersion = new Version(parsed.VersionStr);
             }
             //runtime version has dependency to WIBU for version >= 3.5.15.0
             if (baseVersion >= new Version(3, 5, 15, 0))
@@ -72,14 +72,14 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                     return false;
                 }
 
-                IPackage wibuRemote = GetWibuPackageRemote();
+                Package wibuRemote = GetWibuPackageRemote();
                 if (wibuRemote != null) // installed WIBU package found remote -> offer user to install newer version
                 {
                     bool replace = false;
                     // Replace is set when the installed variant is the wrong one for this runtime:
                     // full codemeter where lite is needed, or lite where full is needed.
-                    if ((String.Compare(wibuRemote.Name, "codemeter") == 0 && installLite) ||
-                        (String.Compare(wibuRemote.Name, "codemeter-lite") == 0 && !installLite))
+                    if ((String.Compare(wibuRemote.PackageName, "codemeter") == 0 && installLite) ||
+                        (String.Compare(wibuRemote.PackageName, "codemeter-lite") == 0 && !installLite))
                     { replace = true; }
 
                     // Without replace, the dialog appears only when the remote version is
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                     if ((String.Compare(wibuRemote.Version, packageVersions.Last()) != 0 || replace) &&
                         (String.Compare(wibuRemote.Version, packageVersions.Last()) <= 0 || replace)) // prohibit downgrade
                     {
-                        string installedWibuPackageName = (String.Compare(wibuRemote.Name, "codemeter") == 0) ? "CodeMeter" : "CodeMeter Lite";
+                        string installedWibuPackageName = (String.Compare(wibuRemote.PackageName, "codemeter") == 0) ? "CodeMeter" : "CodeMeter Lite";
                         string newWibuPackageName = (installLite) ? "CodeMeter Lite" : "CodeMeter";
 
                         string title = Resources.LinuxSL_InstallWIBUDialogTitle;
@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                             // installed next.
                             if (replace)
                             {
-                                ExecuteCommands(GetWibuPackageRemoveCommands(wibuRemote.Name));
+                                ExecuteCommands(GetWibuPackageRemoveCommands(wibuRemote.PackageName));
                             }
                             // --force-confnew lets dpkg take the new package's configuration files
                             // without asking, since no one can answer a prompt over this session.
@@ -117,7 +117,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 {
                     // Here wibuRemote is always null, so this check never fires and the install
                     // below always runs.
-                    if (wibuRemote != null && wibuRemote.Status != "i")
+                    if (wibuRemote != null && wibuRemote.Status != InstallationStatus.Installed)
                     {
                         UpdateMessage.ShowMessage(string.Format(Resources.RemoteCommand_WibuPackageStatusError, wibuRemote.Status), PELTELOR.ElreVia.Core.Messages.Severity.FatalError);
                         return false;
@@ -130,20 +130,20 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             return true;
         }
 
-        private IPackage GetWibuPackageRemote()
+        private Package GetWibuPackageRemote()
         {
             // The list is refreshed first so that a package installed or removed earlier in the
             // session is seen.
-            PackageMgmt.DoRefreshPackageList();
-            IPackage package = PackageMgmt.FindPackageByName("codemeter");
+            PackageMgmt.RefreshPackageList();
+            Package package = PackageMgmt.FindPackageByName("codemeter");
             // Only status "i" counts as installed; if both variants are present, full codemeter
             // wins.
-            if (package != null && package.Status == "i")
+            if (package != null && package.Status == InstallationStatus.Installed)
             {
                 return package;
             }
             package = PackageMgmt.FindPackageByName("codemeter-lite");
-            if (package != null && package.Status == "i")
+            if (package != null && package.Status == InstallationStatus.Installed)
             {
                 return package;
             }
@@ -182,8 +182,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             //Transfer
             RemoteCommand transferPackage = new RemoteCommand();
             transferPackage.CmdType = ConnectionType.SCP;
-            transferPackage.SCPSourceFileName = remotePackageFilename;
-            transferPackage.SCPDestFileName = Package_Directory_Target;
+            transferPackage.SCPSourceFilePath = remotePackageFilename;
+            transferPackage.SCPDestinationFilePath = Package_Directory_Target;
             transferPackage.Description = Resources.RemoteCommand_PackageInstall_Transfer_CodemeterRuntime;
             transferPackage.bCancelOnExitValue = true;
             transferPackage.bCancelOnErrorOutput = false;
@@ -229,14 +229,14 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         public override void DoPackageRemove()
         {
             base.DoPackageRemove();
-            IPackage installedPackage = GetWibuPackageRemote();
+            Package installedPackage = GetWibuPackageRemote();
             if (installedPackage != null)
             {
-                string packageDescription = (String.Compare(installedPackage.Name, "codemeter") == 0) ? "CodeMeter" : "CodeMeter Lite";
+                string packageDescription = (String.Compare(installedPackage.PackageName, "codemeter") == 0) ? "CodeMeter" : "CodeMeter Lite";
                 string title = Resources.LinuxSL_RemoveWIBUDialogTitle;
                 if (MessageBox.Show(string.Format(Resources.LinuxSL_RemoveWIBUDialogText, packageDescription, installedPackage.Version, Environment.NewLine), title, MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {
-                    ExecuteCommands(GetWibuPackageRemoveCommands(installedPackage.Name));
+                    ExecuteCommands(GetWibuPackageRemoveCommands(installedPackage.PackageName));
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         IPKGPackageMgmt ipkgMgmt;
         public TargetPFC100()
         {
-            ipkgMgmt = new IPKGPackageMgmt(this);
+            ipkgMgmt = new IPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "PFC100"; } }
@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             string entropyHelperPackageLocalPath;
 
             // Check whether the entropy helper package is present on target. If present on target, nothing more to do.
-            IPackage pkgEntropyHelper = GetEntropyHelperPackageRemote();
+            Package pkgEntropyHelper = GetEntropyHelperPackageRemote();
             // Only the target's package list decides whether to install, so local delivery files
             // are searched only when the package is missing there.
             if (null == pkgEntropyHelper) // If not present on target, get package from computer delivery.
@@ -92,7 +92,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 }
 
                 // The file picked is the last one in enumeration order.
-                ipkgMgmt.DoInstallPackage(new string[] { entropyHelperPackageLocalPath });
+                ExecuteCommands(new List<RemoteCommand>() { new RemoteCommand() { CmdType = ConnectionType.SCP, SCPSourceFilePath = entropyHelperPackageLocalPath, SCPDestinationFilePath = Package_Directory_Target, Description = Resources.RemoteCommand_PackageInstall_Transfer } });
+                ipkgMgmt.DoInstallPackage(Package_Directory_Target + Path.GetFileName(entropyHelperPackageLocalPath));
             }
             else
             {
@@ -105,13 +106,13 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         }
 
         // Read all remote installed package names. 
-        private IPackage GetEntropyHelperPackageRemote()
+        private Package GetEntropyHelperPackageRemote()
         {
             // refresh package list
-            PackageMgmt.DoRefreshPackageList();
+            PackageMgmt.RefreshPackageList();
 
             // try to find target package in target package list
-            IPackage pkgEntropyHelper = PackageMgmt.FindPackageByName(EntropyHelperPackageName);
+            Package pkgEntropyHelper = PackageMgmt.FindPackageByName(EntropyHelperPackageName);
 
             if (null != pkgEntropyHelper)
             {

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         DPKGPackageMgmt dpkgMgmt;
         public TargetPLCnext()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "PLCnext"; } }
@@ -158,12 +158,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
 
             //now check if an arp package is installed and if install is necessary
-            PackageMgmt.DoRefreshPackageList();
-            IPackage arpPkg = PackageMgmt.FindPackageByName("elrevia-arp:armhf");
+            PackageMgmt.RefreshPackageList();
+            Package arpPkg = PackageMgmt.FindPackageByName("elrevia-arp", Device.Architecture.ARM32);
 
             // Status "i" means installed; the package is replaced only when the chosen one is
             // newer, never downgraded.
-            if (arpPkg != null && arpPkg.Status == "i")
+            if (arpPkg != null && arpPkg.Status == InstallationStatus.Installed)
             {
                 if (closestArpPkg.CompareTo(new Version(arpPkg.Version)) > 0)
                 {
@@ -231,8 +231,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             // Transfer package to target
             RemoteCommand Cmd_TransferPackage = new RemoteCommand();
             Cmd_TransferPackage.CmdType = ConnectionType.SCP;
-            Cmd_TransferPackage.SCPSourceFileName = cfPkgPath;
-            Cmd_TransferPackage.SCPDestFileName = this.Package_Directory_Target;
+            Cmd_TransferPackage.SCPSourceFilePath = cfPkgPath;
+            Cmd_TransferPackage.SCPDestinationFilePath = this.Package_Directory_Target;
             Cmd_TransferPackage.Description = Resources.RemoteCommand_PackageInstall_Transfer_ArpPackage;
             Cmds.Add(Cmd_TransferPackage);
             // DPKG

@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public TargetRaspberryPi()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         #region overrides

@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             cmd.CmdType = ConnectionType.SSH;
             // For any other InitProcess value no SSHCommand is assigned, so the command keeps
             // whatever default RemoteCommand has.
-            if (InitProcess == InitProcess.boot_rc_d)
+            if (InitProcess == InitProcess.SysV)
             {
                 // On boot_rc_d the unit is an init script path; the [ -f ] test skips a script
                 // that is not installed, and "|| true" makes the line exit 0 either way, so a
@@ -200,7 +200,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 RemoteCommand cmd = new RemoteCommand();
                 cmd.CmdType = ConnectionType.SSH;
                 // On any other init system no command text is set.
-                if (InitProcess == InitProcess.boot_rc_d)
+                if (InitProcess == InitProcess.SysV)
                 {
                     // cut keeps columns 9-15 (PID) and 48 onward (command) of "ps -ef" lines,
                     // matching the " pid    process" header. "grep -v grep" drops the grep

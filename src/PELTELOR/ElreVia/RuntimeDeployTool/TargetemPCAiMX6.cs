@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         DPKGPackageMgmt dpkgMgmt;
         public TargetemPCAiMX6()
         {
-            dpkgMgmt = new DPKGPackageMgmt(this);
+            dpkgMgmt = new DPKGPackageMgmt();
         }
 
         public override string TargetName { get { return "emPC-A-iMX6"; } }

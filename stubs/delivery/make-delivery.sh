@@ -9,6 +9,61 @@ ARCH="$(dpkg --print-architecture)"
 mkdir -p "$ROOT"
 
 # --- Product packages (Deployment and Operation tabs) ---
+# product <delivery folder> <package> <config file> <log file> <version>...: one stand-in package a
+# version, named as Package.ParsePackageFileName expects. It holds the SysV script that the
+# product's SysVInit drives (status answers "<package> running" / "<package> not running", the
+# state lies in /run, start and stop write the log), the config file the product reads (a conffile)
+# and maintainer scripts that start the service after install, stop it before removal and drop
+# the log on purge. The config's text comes on standard input.
+product() {
+    local dir="$ROOT/$1" name="${1%%/*}" pkg="$2" cfg="$3" log="$4" text; shift 4
+    text="$(cat)"
+    mkdir -p "$dir"
+    for version in "$@"; do
+        local deb="$dir/${pkg}_${version}_$ARCH.deb" tmp
+        [ "$deb" -nt "$0" ] && continue
+        tmp="$(mktemp -d)"
+        mkdir -p "$tmp/DEBIAN" "$tmp/etc/init.d" "$tmp/etc/$pkg"
+        printf 'Package: %s\nVersion: %s\nArchitecture: %s\nMaintainer: stand-in <stand-in@localhost>\nDescription: stand-in of %s\n' \
+            "$pkg" "$version" "$ARCH" "$name" > "$tmp/DEBIAN/control"
+        echo "/etc/$pkg/$cfg" > "$tmp/DEBIAN/conffiles"
+        printf '#!/bin/sh\n/etc/init.d/%s start\n' "$pkg" > "$tmp/DEBIAN/postinst"
+        printf '#!/bin/sh\n/etc/init.d/%s stop\n' "$pkg" > "$tmp/DEBIAN/prerm"
+        printf '#!/bin/sh\n[ "$1" != purge ] || rm -rf %s\n' "${log%/*}" > "$tmp/DEBIAN/postrm"
+        cat > "$tmp/etc/init.d/$pkg" <<SCRIPT
+#!/bin/sh
+# Stand-in of the $pkg service ($version): no runtime runs, its state lies in /run.
+case "\$1" in
+    start) mkdir -p "${log%/*}"; touch /run/$pkg.running; echo "\$(date '+%F %T') $pkg $version started" >> $log ;;
+    stop) rm -f /run/$pkg.running; [ ! -d "${log%/*}" ] || echo "\$(date '+%F %T') $pkg $version stopped" >> $log ;;
+    status) [ -f /run/$pkg.running ] && echo "$pkg running" || echo "$pkg not running" ;;
+    *) echo "usage: \$0 start|stop|status" >&2; exit 1 ;;
+esac
+SCRIPT
+        echo "$text" > "$tmp/etc/$pkg/$cfg"
+        chmod 755 "$tmp" "$tmp/etc/init.d/$pkg" "$tmp/DEBIAN/postinst" "$tmp/DEBIAN/prerm" "$tmp/DEBIAN/postrm"
+        dpkg-deb --root-owner-group -Zgzip --build "$tmp" "$deb" >/dev/null
+        rm -rf "$tmp"
+    done
+}
+
+# The runtime of this machine's architecture (LinuxSL or LinuxARM64; its install first needs the
+# licence runtime, of which no stand-in is made), with a boot application in its config.
+case "$ARCH" in
+    arm64) runtime="ELREVIA Control for Linux ARM64 SL/Delivery/linuxarm64" ;;
+    *) runtime="ELREVIA Control for Linux SL/Delivery/linux" ;;
+esac
+product "$runtime" elreviacontrol ELREVIAControl.cfg /var/opt/elrevia/elreviacontrol.log 4.9.0.0 <<CFG
+;${runtime##*/}
+[CmpApp]
+Bootproject.RetainMismatch.Init=1
+Application.1=Application
+CFG
+# The Edge gateway, in two versions for an update.
+product "ELREVIA Edge Gateway for Linux/Delivery" elreviaedge Gateway.cfg /var/opt/elreviaedge/elreviaedge.log 4.8.0.0 4.9.0.0 <<CFG
+[CmpEdgeGateway]
+MaintenanceMode=0
+CFG
 
 # --- Virtual control: the device tool and container image archives ---
 

@@ -42,7 +42,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             // Both file naming schemes are merged, so one folder may hold each in the list.
             AvailablePackages.AddRange(DeviceUtils.GetAvailablePackages(Basepath, "CodeMeter-lite-*")); // old naming
             PackageType = DeviceUtils.DeterminePackageType(deviceInfo, AvailablePackages);
-            PackageMgmt = DeviceManager.GetPackageMgmtForPackageType(PackageType);
+            // Without a local package the device's own package manager still finds an installed one.
+            PackageMgmt = DeviceManager.GetPackageMgmtForPackageType(PackageType) ?? deviceInfo.PackageManagers.FirstOrDefault();
 
             InstallablePackages = AvailablePackages
                 .Where(pckg => DeviceUtils.HasMatchingArchitecture(deviceInfo, pckg))

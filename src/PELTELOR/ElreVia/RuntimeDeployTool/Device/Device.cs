@@ -267,8 +267,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Device
                 return retVal;
             }
 
-            // Searches subdirectories too, so packages nested at any depth are included.
-            foreach (var fileName in Directory.EnumerateFiles(path, searchPattern, SearchOption.AllDirectories))
+            // Searches subdirectories too, so packages nested at any depth are included. Sorted by
+            // path, as callers take the last package as the newest.
+            foreach (var fileName in Directory.EnumerateFiles(path, searchPattern, SearchOption.AllDirectories).OrderBy(name => name))
             {
                 // Files whose names do not parse as a package are skipped silently.
                 if (Package.ParsePackageFileName(fileName, out ParsedPackageName packageMeta))

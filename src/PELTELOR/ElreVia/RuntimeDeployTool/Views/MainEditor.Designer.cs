@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
         private MainEditorTab_Operation _tabOperation;
 
         private List<ProductBase> _availableProducts;
-        private List<ProductBase> _matchingProducts;
+        private List<ProductBase> _matchingProducts = new List<ProductBase>();
 
         private Edge _edge;
 

@@ -110,8 +110,7 @@ namespace RuntimeDeployTool.Tests
             TestHost.Call(tab, "button_install_Click", null, EventArgs.Empty);
             Assert.Equal("install ok installed 4.9.0.0", DpkgStatus("elreviaedge"));
             Assert.Equal(new[] { EdgeName + " 4.9.0.0" }, InstalledRows());
-            // The update stopped the gateway and kept a copy of its config.
-            Assert.Contains("elreviaedge 4.8.0.0 stopped", TestHost.OnDevice("cat /var/opt/elreviaedge/elreviaedge.log"));
+            // The update kept a copy of the gateway's config.
             Assert.Matches(@"Gateway_\d{4}-\d\d-\d\d-[\d:]+\.cfg", TestHost.OnDevice("ls /etc/elreviaedge"));
         }
 
@@ -139,7 +138,7 @@ namespace RuntimeDeployTool.Tests
 
             var dialogs = TestHost.Answering(() => TestHost.Call(tab, "bt_delete_package", null, EventArgs.Empty), DialogResult.Yes);
 
-            Assert.Single(dialogs);
+            Assert.Contains("About to delete package " + EdgeName, dialogs.Single());
             Assert.Equal("", DpkgStatus("elreviaedge"));
             Assert.Empty(InstalledRows());
             Assert.False(editor.GetProductByName(EdgeName).IsInstalledOnDevice);

@@ -322,7 +322,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 
         private void OnDeleteSelectedPackage()
         {
-            if (GeneralUtils.ShowWarningMessage(Resources.Warning_DeletePackageTitle, Resources.Warning_DeletePackageMessage,
+            if (GeneralUtils.ShowWarningMessage(Resources.Warning_DeletePackageTitle, string.Format(Resources.Warning_DeletePackageMessage, dgv_installed_packages.SelectedRows[0].Cells["pckg_col_product"].Value),
                                                       MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
                 return;
 

@@ -14,7 +14,7 @@ mkdir -p "$ROOT"
 # product's SysVInit drives (status answers "<package> running" / "<package> not running", the
 # state lies in /run, start and stop write the log), the config file the product reads (a conffile)
 # and maintainer scripts that start the service after install, stop it before removal and drop
-# the log on purge. The config's text comes on standard input.
+# the log on purge. The config's text comes on standard input; an empty config name makes none.
 product() {
     local dir="$ROOT/$1" name="${1%%/*}" pkg="$2" cfg="$3" log="$4" text; shift 4
     text="$(cat)"
@@ -26,7 +26,7 @@ product() {
         mkdir -p "$tmp/DEBIAN" "$tmp/etc/init.d" "$tmp/etc/$pkg"
         printf 'Package: %s\nVersion: %s\nArchitecture: %s\nMaintainer: stand-in <stand-in@localhost>\nDescription: stand-in of %s\n' \
             "$pkg" "$version" "$ARCH" "$name" > "$tmp/DEBIAN/control"
-        echo "/etc/$pkg/$cfg" > "$tmp/DEBIAN/conffiles"
+        [ -z "$cfg" ] || echo "/etc/$pkg/$cfg" > "$tmp/DEBIAN/conffiles"
         printf '#!/bin/sh\n/etc/init.d/%s start\n' "$pkg" > "$tmp/DEBIAN/postinst"
         printf '#!/bin/sh\n/etc/init.d/%s stop\n' "$pkg" > "$tmp/DEBIAN/prerm"
         printf '#!/bin/sh\n[ "$1" != purge ] || rm -rf %s\n' "${log%/*}" > "$tmp/DEBIAN/postrm"
@@ -40,7 +40,7 @@ case "\$1" in
     *) echo "usage: \$0 start|stop|status" >&2; exit 1 ;;
 esac
 SCRIPT
-        echo "$text" > "$tmp/etc/$pkg/$cfg"
+        [ -z "$cfg" ] || echo "$text" > "$tmp/etc/$pkg/$cfg"
         chmod 755 "$tmp" "$tmp/etc/init.d/$pkg" "$tmp/DEBIAN/postinst" "$tmp/DEBIAN/prerm" "$tmp/DEBIAN/postrm"
         dpkg-deb --root-owner-group -Zgzip --build "$tmp" "$deb" >/dev/null
         rm -rf "$tmp"
@@ -64,6 +64,9 @@ product "ELREVIA Edge Gateway for Linux/Delivery" elreviaedge Gateway.cfg /var/o
 [CmpEdgeGateway]
 MaintenanceMode=0
 CFG
+# The licence server, a product with web management (its install, too, stops at the licence-runtime
+# check; its service is the licence runtime's).
+product "ELREVIA LicenseServer for Linux SL/Delivery" elrevialicenseserver "" /var/opt/elrevialicenseserver/elrevialicenseserver.log 4.9.0.0 </dev/null
 
 # --- Virtual control: the device tool and container image archives ---
 

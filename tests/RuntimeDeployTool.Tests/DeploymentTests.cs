@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.RuntimeDeployTool;
 using PELTELOR.ElreVia.RuntimeDeployTool.Device;
 using PELTELOR.ElreVia.RuntimeDeployTool.Views;
 using Xunit;
+using static RuntimeDeployTool.Tests.TestHost;
 
 namespace RuntimeDeployTool.Tests
 {
@@ -38,12 +39,6 @@ namespace RuntimeDeployTool.Tests
             Sudo("dpkg --purge elreviaedge; rm -rf /etc/elreviaedge /tmp/elreviaedge_*");
         }
 
-        /// <summary>Runs commands as root on the device. Sudo gets the password itself: a sudo ticket does not reach a last command that bash runs in its own place.</summary>
-        private static string Sudo(string commands)
-        {
-            return TestHost.OnDevice("echo '" + TestHost.DevicePassword + "' | sudo -S -p '' sh -c '" + commands + "' 2>&1");
-        }
-
         private static string DpkgStatus(string package)
         {
             return TestHost.OnDevice("dpkg-query -W -f='${Status} ${Version}' " + package + " 2>/dev/null");
@@ -67,13 +62,6 @@ namespace RuntimeDeployTool.Tests
         {
             return TestHost.Get<DataGridView>(tab, "dgv_installed_packages").Rows.Cast<DataGridViewRow>()
                 .Select(row => row.Cells[0].Value + " " + row.Cells[1].Value).Where(row => row.StartsWith(EdgeName)).ToArray();
-        }
-
-        private static List<string> MessagesDuring(Action action)
-        {
-            int before = Host.Messages.Messages.Count;
-            action();
-            return Host.Messages.Messages.Skip(before).Select(message => message.Text).ToList();
         }
 
         [Fact]

@@ -142,6 +142,27 @@ namespace RuntimeDeployTool.Tests
             };
         }
 
+        /// <summary>Runs commands as root on the device. Sudo gets the password itself: a sudo ticket does not reach a last command that bash runs in its own place.</summary>
+        public static string Sudo(string commands)
+        {
+            return OnDevice("echo '" + DevicePassword + "' | sudo -S -p '' sh -c '" + commands + "' 2>&1");
+        }
+
+        /// <summary>Installs a package of a product's delivery folder on the device, outside the plug-in.</summary>
+        public static void InstallOnDevice(string product, string file)
+        {
+            Load();
+            Assert.Contains("Setting up", Sudo("dpkg -i \"" + System.IO.Path.Combine(PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.RootFolder, product, "Delivery", file) + "\""));
+        }
+
+        /// <summary>The texts of the plug-in's messages while the action runs.</summary>
+        public static List<string> MessagesDuring(Action action)
+        {
+            int before = PELTELOR.ElreVia.Host.Host.Messages.Messages.Count;
+            action();
+            return PELTELOR.ElreVia.Host.Host.Messages.Messages.Skip(before).Select(message => message.Text).ToList();
+        }
+
         /// <summary>Runs a shell command on the device stand-in, outside the plug-in, to check its state.</summary>
         public static string OnDevice(string command)
         {

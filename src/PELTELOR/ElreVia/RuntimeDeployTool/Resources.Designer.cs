@@ -1216,7 +1216,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to error starting instance: &apos;{4}&apos; result: {0}, exitcode: {3}, output stream: {1}, error stream: {2}.
+        ///   Looks up a localized string similar to error starting instance: &apos;{0}&apos;.
         /// </summary>
         internal static string Error_ErrorStart {
             get {
@@ -1234,7 +1234,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to error stopping instance: &apos;{4}&apos; result: {0}, exitcode: {3}, output stream: {1}, error stream: {2}.
+        ///   Looks up a localized string similar to error stopping instance: &apos;{0}&apos;.
         /// </summary>
         internal static string Error_ErrorStop {
             get {

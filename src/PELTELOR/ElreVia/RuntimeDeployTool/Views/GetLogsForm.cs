@@ -72,6 +72,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 
         private void bt_refresh_Click(object sender, EventArgs e)
         {
+            // A fresh command: a command's output builders keep what it printed before.
+            initCommands(_logfilenamecmd);
             update();
         }
     }

@@ -11,12 +11,12 @@ namespace RuntimeDeployTool.Tests
         [Fact]
         public void DefaultCommandOpensTheMainEditorWithItsThreeTabs()
         {
-            TestHost.Load();
+            // TestHost runs the default batch words "update" "Deploy Control SL" through the host.
+            var editor = TestHost.OpenEditor();
 
-            var command = Host.RunBatch("update", "Deploy Control SL");
-
-            Assert.IsType<ShowMainEditorCommand>(command);
-            var editor = Assert.IsType<MainEditor>(Host.Engine.MainFrame.ActiveView);
+            Assert.Contains(editor, Host.Engine.MainFrame.Views);
+            Assert.IsType<ShowMainEditorCommand>(Host.Get<PELTELOR.ElreVia.Core.Commands.ICommand>()
+                .Single(c => c.BatchCommand.SequenceEqual(new[] { "update", "Deploy Control SL" })));
             var tabControl = TestHost.Find<TabControl>(editor).First();
             Assert.Collection(tabControl.TabPages.Cast<TabPage>(),
                 page => Assert.IsType<MainEditorTab_Communication>(page.Controls[0]),

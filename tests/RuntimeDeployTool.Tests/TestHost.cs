@@ -35,10 +35,16 @@ namespace RuntimeDeployTool.Tests
             loaded = true;
         }
 
-        /// <summary>Opens the main editor as the host's default command does.</summary>
+        /// <summary>
+        /// Opens a new main editor as the host's default command does. The plug-in never drops the
+        /// event subscribers of an editor (nor the static ones each editor adds again), so those of
+        /// earlier editors are dropped first: each test sees the reactions of one editor only.
+        /// </summary>
         public static MainEditor OpenEditor()
         {
             Load();
+            foreach (var field in typeof(PELTELOR.ElreVia.RuntimeDeployTool.MessageService).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                (field.GetValue(null) as System.Collections.IList)?.Clear();
             PELTELOR.ElreVia.Host.Host.RunBatch("update", "Deploy Control SL");
             return (MainEditor)PELTELOR.ElreVia.Host.Host.Engine.MainFrame.ActiveView;
         }

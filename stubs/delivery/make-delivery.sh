@@ -66,5 +66,24 @@ MaintenanceMode=0
 CFG
 
 # --- Virtual control: the device tool and container image archives ---
+# The device tool's stand-in, uploaded by the plug-in from here after each device-info update.
+VC="$ROOT/ELREVIA Virtual Control for Linux SL/Delivery"
+VSC="$ROOT/ELREVIA Virtual Safe Control SL/Delivery"
+install -D -m 644 "$HERE/VirtualControlAPI.py" "$VC/virtuallinux/VirtualControlAPI.py"
+# Image archives named as Image.ParseImageFile expects (Docker_<product>_<package>_<a.b.c.d>_<arch>.tar.gz),
+# holding what an image import reads: manifest.json (config file, repository tag) and the config.
+image() {
+    local dir="$1/docker" tmp
+    tmp="$(mktemp -d)"
+    printf '{"architecture":"%s","os":"linux","config":{"Labels":{"image":"%s_%s:%s"}}}\n' "$ARCH" "$2" "$3" "$4" > "$tmp/config.json"
+    printf '[{"Config":"config.json","RepoTags":["%s_%s:%s"],"Layers":[]}]\n' "$2" "$3" "$4" > "$tmp/manifest.json"
+    mkdir -p "$dir"
+    tar -czf "$dir/Docker_$2_$3_$4_$ARCH.tar.gz" -C "$tmp" manifest.json config.json
+    rm -rf "$tmp"
+}
+image "$VC" elreviacontrol virtuallinux 4.10.0.0
+image "$VC" elreviaedge edge 4.10.0.0
+image "$VSC" elreviasafecontrol linuxsafe 4.10.0.0
+image "$VSC" elreviasafetimeprovider linuxsafetimeprovider 4.10.0.0
 
 echo "delivery folders in $ROOT"

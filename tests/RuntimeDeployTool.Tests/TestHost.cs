@@ -58,9 +58,10 @@ namespace RuntimeDeployTool.Tests
             Get<TextBox>(tab, "tb_username").Text = DeviceUser;
             Get<TextBox>(tab, "tb_password").Text = password ?? DevicePassword;
             // Without xunit's context: it would wait for the connection's heartbeat (an async void
-            // loop that ends only at disconnect) before the test could end.
+            // loop that ends only at disconnect) before the test could end. A window's context, as
+            // in the program: AsyncHelper takes its scheduler from the first one it meets.
             var context = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             try
             {
                 Call(tab, "connect");
@@ -143,6 +144,8 @@ namespace RuntimeDeployTool.Tests
         {
             return dialog =>
             {
+                // Mono's file dialog starts in the desktop folder and refuses every choice while it is missing.
+                System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 Find<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 Find<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open").PerformClick();
             };

@@ -50,11 +50,11 @@ namespace RuntimeDeployTool.Tests
             OnDevice(editor =>
             {
                 var operation = InstalledImage(editor);
-                Filling<AddNewInstanceForm>(() => TestHost.Call(operation, "bt_add_Click", null, EventArgs.Empty), form =>
+                TestHost.Answering(() => TestHost.Call(operation, "bt_add_Click", null, EventArgs.Empty), (Action<Form>)(form =>
                 {
                     TestHost.Get<TextBox>(form, "tb_instancename").Text = "vt-plc";
                     TestHost.Call(form, "bt_ok_Click", null, EventArgs.Empty);
-                });
+                }));
 
                 var instance = State()["Instances"]["vt-plc"];
                 Assert.Equal("elreviacontrol_virtuallinux:4.10.0.0", (string)instance["Config"]["Image"]);
@@ -79,14 +79,14 @@ namespace RuntimeDeployTool.Tests
                 properties["Dependencies"].SetValue(settings, "vt-base");
                 string adapter = VPLCPool.Adapters.Keys.First();
                 object nic = null;
-                Filling<ConfigureNicForm>(() => nic = ((UITypeEditor)properties["Nic"].GetEditor(typeof(UITypeEditor))).EditValue(null, null, ""), form =>
+                TestHost.Answering(() => nic = ((UITypeEditor)properties["Nic"].GetEditor(typeof(UITypeEditor))).EditValue(null, null, ""), (Action<Form>)(form =>
                 {
                     TestHost.Get<ListBox>(form, "lb_elements").SelectedIndex = VPLCPool.Adapters.Keys.ToList().IndexOf(adapter);
                     TestHost.Get<CheckBox>(form, "cb_active").Checked = true;
                     TestHost.Get<TextBox>(form, "tb_ip").Text = "10.0.0.5";
                     TestHost.Get<TextBox>(form, "tb_mask").Text = "24";
                     TestHost.Call(form, "bt_ok_Click", null, EventArgs.Empty);
-                });
+                }));
                 properties["Nic"].SetValue(settings, nic);
                 Assert.True(TestHost.Get<Button>(operation, "bt_save_config").Enabled);
                 TestHost.Call(operation, "bt_save_config_Click", null, EventArgs.Empty);
@@ -176,19 +176,20 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void ExportsAnInstanceToAZipAndImportsItUnderAnotherName()
+        public void ExportsAnInstanceToAZipAndImportsItUnderAFreeName()
         {
             string archive = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vt-plc.zip");
             OnDevice(editor =>
             {
-                InstalledImage(editor);
+                var operation = InstalledImage(editor);
                 Added(editor, "vt-plc");
-                Assert.True(VPLCPool.ExportInstance("vt-plc", archive));
-                Assert.True(VPLCPool.ImportInstance("vt-copy", archive));
+                Select(operation, "vt-plc");
+                TestHost.Answering(() => TestHost.Call(operation, "bt_export_Click", null, EventArgs.Empty), TestHost.ChooseFile(archive));
+                TestHost.Answering(() => TestHost.Call(operation, "bt_import_Click", null, EventArgs.Empty), TestHost.ChooseFile(archive), DialogResult.OK);
                 System.IO.File.Delete(archive);
 
-                Assert.Equal(new[] { "vt-copy", "vt-plc" }, Instances());
-                Assert.Equal(State()["Instances"]["vt-plc"]["Config"].ToString(), State()["Instances"]["vt-copy"]["Config"].ToString());
+                Assert.Equal(new[] { "vt-plc", "vt-plc2" }, Instances());
+                Assert.Equal(State()["Instances"]["vt-plc"]["Config"].ToString(), State()["Instances"]["vt-plc2"]["Config"].ToString());
                 Assert.Equal("", TestHost.OnDevice("ls ~/cds/VirtualControlApi/instances"));
             });
         }
@@ -318,28 +319,6 @@ namespace RuntimeDeployTool.Tests
             Assert.True(product.Install(product.InstallableImages[0].Version, "amd64"));
             editor.RefreshInstallationStatusAndVersion();
             return TestHost.Find<MainEditorTab_Operation>(editor).First();
-        }
-
-        /// <summary>
-        /// Runs the action while a timer fills in the form of type T that it opens, as a user
-        /// would; a form that stays open after that is cancelled.
-        /// </summary>
-        private static void Filling<T>(Action action, Action<T> fill) where T : Form
-        {
-            T filled = null;
-            using (var timer = new Timer { Interval = 200 })
-            {
-                timer.Tick += (sender, e) =>
-                {
-                    var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                    if (form != null && form == filled)
-                        form.DialogResult = DialogResult.Cancel;
-                    else if (form != null)
-                        fill(filled = form);
-                };
-                timer.Start();
-                action();
-            }
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace RuntimeDeployTool.Tests
         {
             OnDevice(editor =>
             {
+                TestHost.Find<TabControl>(editor).First().SelectedIndex = 1;
                 var deploy = TestHost.Find<MainEditorTab_Deploy>(editor).First();
                 Install(deploy, Runtime);
                 Install(deploy, Edge);
@@ -36,7 +37,8 @@ namespace RuntimeDeployTool.Tests
 
                 TestHost.Get<DataGridView>(deploy, "dgv_installed_images").Rows.Cast<DataGridViewRow>()
                     .Single(row => (string)row.Cells[0].Value == Edge).Selected = true;
-                TestHost.Answering(() => TestHost.Call(deploy, "OnDeleteSelectedImage"), DialogResult.Yes);
+                var asked = TestHost.Answering(() => TestHost.Call(deploy, "OnDeleteSelectedImage"), DialogResult.Yes);
+                Assert.Contains(Edge + " 4.10.0.0", Assert.Single(asked));
                 Assert.Equal(new[] { "elreviacontrol_virtuallinux:4.10.0.0" }, Images());
 
                 TestHost.Answering(() => TestHost.Call(deploy, "OnDeleteUnusedImages"), DialogResult.Yes);
@@ -147,7 +149,8 @@ namespace RuntimeDeployTool.Tests
                 var warned = TestHost.Answering(() => TestHost.Call(operation, "bt_delete_Click", null, EventArgs.Empty), DialogResult.OK);
                 Assert.Contains(Resources.Warning_IsDependencyMessage, Assert.Single(warned));
                 Select(operation, "vt-other");
-                TestHost.Answering(() => TestHost.Call(operation, "bt_delete_Click", null, EventArgs.Empty), DialogResult.Yes);
+                var asked = TestHost.Answering(() => TestHost.Call(operation, "bt_delete_Click", null, EventArgs.Empty), DialogResult.Yes);
+                Assert.Contains("vt-other", Assert.Single(asked));
                 Assert.Equal(new[] { "vt-base", "vt-plc" }, Instances());
 
                 TestHost.Answering(() => TestHost.Call(operation, "bt_deleteallinstances_Click", null, EventArgs.Empty), DialogResult.Yes);

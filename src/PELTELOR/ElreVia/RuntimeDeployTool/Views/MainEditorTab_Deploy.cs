@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             // MultiSelect is off, so at most one row can be selected.
             if (dgv_installed_images.SelectedRows != null && dgv_installed_images.SelectedRows.Count == 1)
             {
-                string usedBy = dgv_installed_images.SelectedRows[0].Cells["vplc_col_usedby"].Value.ToString();
+                string usedBy = Convert.ToString(dgv_installed_images.SelectedRows[0].Cells["vplc_col_usedby"].Value);
                 if (usedBy != "")
                 {
                     bt_delete_selected_image.Enabled = false;
@@ -518,7 +518,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             }
 
             if (GeneralUtils.ShowWarningMessage(Resources.Deploy_Remove_Image_Confirm_User_Title,
-                Resources.Deploy_Remove_Image_Confirm_User, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
+                string.Format(Resources.Deploy_Remove_Image_Confirm_User, dgv_installed_images.SelectedRows[0].Cells["vplc_col_product"].Value + " " + dgv_installed_images.SelectedRows[0].Cells["vplc_col_imageversion"].Value), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
                 return;
 
             MainEditor.StartLengthyOperation();

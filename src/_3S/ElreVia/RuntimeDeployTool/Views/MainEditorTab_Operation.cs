@@ -659,7 +659,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 return;
             }
 
-            if (MessageBox.Show(Resources.Remove_Instance_Confirm_User, Resources.Remove_Instance_Confirm_User_Title, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
+            if (MessageBox.Show(string.Format(Resources.Remove_Instance_Confirm_User, instanceName), Resources.Remove_Instance_Confirm_User_Title, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
             {
                 return;
             }

@@ -132,6 +132,15 @@ namespace RuntimeDeployTool.Tests
                 Assert.Equal(new[] { 2, 2 }, Statuses());
                 TestHost.Call(operation, "bt_stop_all_vplc_Click", null, EventArgs.Empty);
                 Assert.Equal(new[] { 1, 1 }, Statuses());
+
+                // The device refuses to start an instance without an image.
+                var config = VPLCPool.GetInstanceConfigByName("vt-base");
+                config.Image = "";
+                Assert.True(VPLCPool.SaveInstanceConfig("vt-base", config));
+                Select(operation, "vt-base");
+                TestHost.Call(operation, "ts_vplc_start_selected_Click", null, EventArgs.Empty);
+                Assert.Contains(Messages(), m => m.StartsWith("error starting instance: 'vt-base'"));
+                Assert.Equal(new[] { 1, 1 }, Statuses());
             });
         }
 
@@ -291,13 +300,14 @@ namespace RuntimeDeployTool.Tests
             editor.RefreshInstallationStatusAndVersion();
         }
 
-        /// <summary>Clicks the instance's row in the Operation tab's instance list.</summary>
+        /// <summary>
+        /// Clicks the instance's row in the Operation tab's instance list; as under Mono, the click
+        /// comes before the row is selected.
+        /// </summary>
         private static void Select(MainEditorTab_Operation operation, string name)
         {
             var grid = TestHost.Get<DataGridView>(operation, "dgv_vplc");
             var row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == name);
-            grid.ClearSelection();
-            row.Selected = true;
             TestHost.Call(operation, "dgv_vplc_CellClick", grid, new DataGridViewCellEventArgs(0, row.Index));
         }
 

@@ -471,7 +471,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 }
                 else
                 {
-                    UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStart, instanceName), Severity.Error);
+                    UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStart, "", "", "", "", instanceName), Severity.Error);
                 }
 
                 mainEditor.RefreshInstallationStatusAndVersion();
@@ -503,7 +503,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                     }
                     else
                     {
-                        UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStop, name), Severity.Error);
+                        UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStop, "", "", "", "", name), Severity.Error);
                     }
                 }
 
@@ -1133,6 +1133,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             if (MainEditor.AsyncInProgress)
             {
                 return;
+            }
+
+            // Mono raises CellClick before it selects the clicked row.
+            if (e.RowIndex >= 0)
+            {
+                dgv_vplc.Rows[e.RowIndex].Selected = true;
             }
 
             if (dgv_vplc.SelectedRows.Count == 0)

@@ -20,8 +20,6 @@ namespace RuntimeDeployTool.Tests
         private const string Runtime = "ELREVIA Virtual Control for Linux SL";
         private const string Edge = "ELREVIA Virtual Edge Gateway for Linux";
         private readonly ITestOutputHelper output;
-        // One editor for these jobs: each editor that is opened stays subscribed to the device's events.
-        private static MainEditor editor;
         public VirtualControlTests(ITestOutputHelper output) { this.output = output; }
 
         [Fact]
@@ -343,7 +341,7 @@ namespace RuntimeDeployTool.Tests
             try
             {
                 UpdateMessage.ClearMessages();
-                editor = editor ?? TestHost.OpenEditor();
+                var editor = TestHost.OpenEditor();
                 TestHost.Connect(editor);
                 Assert.True(VPLCPool.CanExecuteVplc());
                 job(editor);

@@ -471,7 +471,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 }
                 else
                 {
-                    UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStart, "", "", "", "", instanceName), Severity.Error);
+                    UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStart, instanceName), Severity.Error);
                 }
 
                 mainEditor.RefreshInstallationStatusAndVersion();
@@ -503,7 +503,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                     }
                     else
                     {
-                        UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStop, "", "", "", "", name), Severity.Error);
+                        UpdateMessage.ShowMessage(string.Format(Resources.Error_ErrorStop, name), Severity.Error);
                     }
                 }
 

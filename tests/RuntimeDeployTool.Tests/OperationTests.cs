@@ -47,12 +47,11 @@ namespace RuntimeDeployTool.Tests
                 .Select(row => row.Cells[0].Value + ": " + row.Cells[1].Value).ToArray();
         }
 
-        /// <summary>Selects a product's row as a click does.</summary>
+        /// <summary>Clicks a product's row.</summary>
         private void Select(string product)
         {
             var grid = TestHost.Get<DataGridView>(tab, "dgv_packages");
             var row = grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells[0].Value.Equals(product));
-            row.Selected = true;
             TestHost.Call(tab, "dgv_packages_CellClick", grid, new DataGridViewCellEventArgs(0, row.Index));
         }
 

@@ -982,6 +982,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 return;
             }
 
+            // Mono raises CellClick before it selects the clicked row.
+            if (e.RowIndex >= 0)
+            {
+                dgv_packages.Rows[e.RowIndex].Selected = true;
+            }
+
             MainEditor.AsyncInProgress = true;
             if (dgv_packages.SelectedRows.Count > 0)
             {

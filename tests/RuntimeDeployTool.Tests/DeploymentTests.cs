@@ -27,10 +27,7 @@ namespace RuntimeDeployTool.Tests
 
         private void OpenAndConnect()
         {
-            editor = TestHost.OpenEditor();
-            tab = TestHost.Find<MainEditorTab_Deploy>(editor).First();
-            TestHost.Connect(editor);
-            Assert.True(DeviceManager.IsConnected);
+            tab = TestHost.OpenConnected<MainEditorTab_Deploy>(out editor);
         }
 
         public void Dispose()

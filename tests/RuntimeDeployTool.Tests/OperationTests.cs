@@ -23,7 +23,6 @@ namespace RuntimeDeployTool.Tests
         private const string RuntimeName = "ELREVIA Control for Linux SL";
         private const string LicenseServerName = "ELREVIA LicenseServer for Linux SL";
 
-        private MainEditor editor;
         private MainEditorTab_Operation tab;
 
         public void Dispose()
@@ -34,10 +33,7 @@ namespace RuntimeDeployTool.Tests
 
         private void OpenAndConnect()
         {
-            editor = TestHost.OpenEditor();
-            tab = TestHost.Find<MainEditorTab_Operation>(editor).First();
-            TestHost.Connect(editor);
-            Assert.True(DeviceManager.IsConnected);
+            tab = TestHost.OpenConnected<MainEditorTab_Operation>(out _);
         }
 
         /// <summary>The services grid: product and state.</summary>

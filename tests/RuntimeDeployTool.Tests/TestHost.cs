@@ -49,6 +49,15 @@ namespace RuntimeDeployTool.Tests
             return (MainEditor)PELTELOR.ElreVia.Host.Host.Engine.MainFrame.ActiveView;
         }
 
+        /// <summary>Opens a new editor, connects it to the device stand-in and gives the editor's tab of type T.</summary>
+        public static T OpenConnected<T>(out MainEditor editor) where T : Control
+        {
+            editor = OpenEditor();
+            Connect(editor);
+            Assert.True(PELTELOR.ElreVia.RuntimeDeployTool.Device.DeviceManager.IsConnected);
+            return Find<T>(editor).First();
+        }
+
         /// <summary>Connects as a user does on the Communication tab: address, port, user, password, Connect.</summary>
         public static MainEditorTab_Communication Connect(MainEditor editor, string password = null)
         {

@@ -1,13 +1,18 @@
 #!/bin/bash
 # Network namespaces for the scan test (J4), so that the scan never reaches this machine's network:
-# rdt-scan, where the scan runs, and rdt-scan-host, which holds the test host, joined by a veth
-# pair. rdt-scan's default route goes via the test host, so its adapter has a gateway and the scan
-# pings the hosts of 10.213.77.0/24 only, all of it inside these two namespaces.
+# rdt-scan, where the scan runs, and rdt-scan-host, which holds the gateway 10.213.77.2 and the
+# test host 10.213.77.9, joined by a veth pair. rdt-scan's default route goes via the gateway, so its
+# adapter has a gateway and the scan pings the hosts of 10.213.77.0/24 only, all of it inside these
+# two namespaces. Mono's Ping resolves an address's name before it pings, so rdt-scan gets a hosts
+# file naming each host address of the subnet, .1 to .254 (`ip netns exec` puts
+# /etc/netns/rdt-scan/hosts over /etc/hosts). The broadcast address .255 stays unnamed: Mono refuses
+# a ping to it with an error that the scan's completion handler does not expect.
 # Run as root: `scan-netns.sh up` (prints the test host's address and MAC) or `scan-netns.sh down`.
 set -euo pipefail
 NS=rdt-scan
 HOST_NS=rdt-scan-host
-HOST_IP=10.213.77.2
+GATEWAY_IP=10.213.77.2
+HOST_IP=10.213.77.9
 HOST_MAC=02:00:0a:d5:4d:02
 
 case "${1:-}" in
@@ -17,17 +22,21 @@ up)
         ip netns add $HOST_NS
         ip link add rdt-scan0 netns $NS type veth peer name rdt-scan1 netns $HOST_NS address $HOST_MAC
         ip -n $NS addr add 10.213.77.1/24 dev rdt-scan0
+        ip -n $HOST_NS addr add $GATEWAY_IP/24 dev rdt-scan1
         ip -n $HOST_NS addr add $HOST_IP/24 dev rdt-scan1
         ip -n $NS link set lo up
         ip -n $NS link set rdt-scan0 up
         ip -n $HOST_NS link set rdt-scan1 up
-        ip -n $NS route add default via $HOST_IP
+        ip -n $NS route add default via $GATEWAY_IP
     fi
+    mkdir -p /etc/netns/$NS
+    { cat /etc/hosts; for i in $(seq 1 254); do echo "10.213.77.$i rdt-scan-$i"; done; } > /etc/netns/$NS/hosts
     echo "$HOST_IP $HOST_MAC"
     ;;
 down)
     ip netns del $NS 2>/dev/null || true
     ip netns del $HOST_NS 2>/dev/null || true
+    rm -rf /etc/netns/$NS
     ;;
 *)
     echo "usage: $0 up|down" >&2

@@ -135,8 +135,8 @@ namespace ELREVIA.VirtualPlcCommunicator
             // ToolPath + "/" + file name. An empty ToolPath gives "/VirtualControlAPI.py".
             _toolCall = _sudo + "python3 " + Path.Combine(config.ToolPath + "/" + ToolFsDefaults.ToolFileName);
 
-            // Only the ssh client connects here. The scp client is connected lazily, and only
-            // ImportImageFromFileAsync connects it.
+            // Only the ssh client connects here. The scp client is connected lazily by the
+            // methods that upload or download.
             if (connectInstantly)
             {
                 if (!_sshClient.IsConnected)
@@ -270,13 +270,15 @@ namespace ELREVIA.VirtualPlcCommunicator
             // to rm, but not in mkdir.
             var filepath = ToolFsDefaults.GetDefaultXportInstDir(_config.Username);
             var importPath = filepath + "/" + name + ".zip";
+            var wasConnected = _scpClient.IsConnected;
             // Runs the rm in finally, so the staged zip is removed even when the upload or the
             // import fails. A failing rm then replaces the original exception.
             try
             {
                 await _sshClient.RunCommandAsync(("mkdir -p " + filepath).Trim());
-                // Needs the scp client to be connected already. This method, unlike
-                // ImportImageFromFileAsync, does not connect it.
+                // Connects the scp client if needed, like ImportImageFromFileAsync.
+                if (!_scpClient.IsConnected)
+                    _scpClient.Connect();
                 _scpClient.Upload(zipStream, importPath);
                 await _sshClient.RunCommandAsync(Command("--import-instance " + Quote(name) + " " + Quote(importPath)));
             }
@@ -284,6 +286,8 @@ namespace ELREVIA.VirtualPlcCommunicator
             {
                 // remove temporary uploaded zip
                 await _sshClient.RunCommandAsync(("rm " + Quote(importPath)).Trim());
+                if (!wasConnected)
+                    _scpClient.Disconnect();
             }
             // Returns the remote staging path, which has already been deleted by the time the
             // caller receives it.
@@ -300,18 +304,23 @@ namespace ELREVIA.VirtualPlcCommunicator
         {
             var filepath = ToolFsDefaults.GetDefaultXportInstDir(_config.Username);
             var exportPath = filepath + "/" + name + ".zip";
+            var wasConnected = _scpClient.IsConnected;
             try
             {
                 await _sshClient.RunCommandAsync(("mkdir -p " + filepath).Trim());
                 // The tool writes the zip before the download reads it, and the finally block
                 // deletes it afterwards, so this order is required.
                 await _sshClient.RunCommandAsync(Command("--export-instance " + Quote(name) + " " + Quote(exportPath)));
+                if (!_scpClient.IsConnected)
+                    _scpClient.Connect();
                 _scpClient.Download(exportPath, zipStream);
             }
             finally
             {
                 // remove temporary export zip
                 await _sshClient.RunCommandAsync(("rm " + Quote(exportPath)).Trim());
+                if (!wasConnected)
+                    _scpClient.Disconnect();
             }
             return exportPath;
         }

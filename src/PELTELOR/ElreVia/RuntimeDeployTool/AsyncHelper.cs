@@ -91,8 +91,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             CancellationTokenSource tokenSource = null,
             bool throwExceptions = true)
         {
-            // Requiring a token source alongside progress is checked here, but neither argument is
-            // used again in this method.
+            // Requiring a token source alongside progress is checked here, so that an abort
+            // request can cancel the token while waiting.
             if (progress != null && tokenSource == null)
             {
                 throw new ArgumentNullException("tokenSource");
@@ -105,6 +105,12 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             while (!task.IsCompleted)
             {
                 Application.DoEvents();
+
+                if (progress != null && progress.Aborting)
+                    tokenSource.Cancel();
+
+                if (tokenSource != null)
+                    tokenSource.Token.ThrowIfCancellationRequested();
             }
 
             CheckAsyncResultAndThrowExceptionIf(task, throwExceptions);

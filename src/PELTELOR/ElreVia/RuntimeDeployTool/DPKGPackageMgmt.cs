@@ -33,9 +33,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         }
         public string DisplayName => this.GetType().Name.Replace("PackageMgmt", "").ToLower();
         /// <summary>
-        /// Never assigned, so it keeps the enum default instead of DPKG.
+        /// Always DPKG for this package manager.
         /// </summary>
-        public PackageType PackageType { get; }
+        public PackageType PackageType { get; } = PackageType.DPKG;
         public List<Package> AllPackages { get => liPackages; set => liPackages = value; }
 
         public virtual void RefreshPackageList()

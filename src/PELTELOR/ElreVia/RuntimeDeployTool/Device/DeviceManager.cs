@@ -608,7 +608,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Device {
                 // read dist
                 var getDistribution = new RemoteCommand() {
                     CmdType = ConnectionType.SSH,
-                    SSHCommand = "cat /etc/os-release | awk -F= '/^ID/{print $2}'",
+                    SSHCommand = "cat /etc/os-release | awk -F= '/^ID=/{print $2}'",
                     bSuppressStdOutput = true,
                     bCancelOnErrorOutput = true,
                     bSuppressErrOutput = true

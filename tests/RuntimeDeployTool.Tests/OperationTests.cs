@@ -159,6 +159,8 @@ namespace RuntimeDeployTool.Tests
             var save = TestHost.Get<Button>(tab, "bt_save_config");
             Assert.False(save.Enabled);
 
+            // A user configuration without the gateway section: the setting goes to the base file.
+            Sudo("echo \"[CmpApp]\" > /etc/elreviaedge/Gateway_User.cfg");
             grid.SelectedObject.GetType().GetProperty("StartInMaintenanceMode").SetValue(grid.SelectedObject, true);
             Assert.True(save.Enabled);
             TestHost.Call(tab, "bt_save_config_Click", null, EventArgs.Empty);

@@ -108,7 +108,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 bSuppressErrOutput = true,
                 bNoExpectedExitValue = true,
                 CmdType = ConnectionType.SSH,
-                SSHCommand = string.Format("grep '{1}' {0}.cfg && ({2} sed -i '/{1}/ s/\\(^.*{1}.*\\)/{1}={3}/' {0}.cfg) || ({2} sed -i '/\\[CmpEdgeGateway\\]/ s/\\(^.*$\\)/\\1\\n{1}={3}/' {0}.cfg)", Instance.Cfg_Directory_Target + Instance.Cfg_Filename + "_User", configValueToFind, DeviceManager.Login_Sudo, (StartInMaintenanceMode) ? 1 : 0),
+                SSHCommand = string.Format("grep '{1}' {0}.cfg && ({2} sed -i '/{1}/ s/\\(^.*{1}.*\\)/{1}={3}/' {0}.cfg) || (grep '\\[CmpEdgeGateway\\]' {0}.cfg && ({2} sed -i '/\\[CmpEdgeGateway\\]/ s/\\(^.*$\\)/\\1\\n{1}={3}/' {0}.cfg))", Instance.Cfg_Directory_Target + Instance.Cfg_Filename + "_User", configValueToFind, DeviceManager.Login_Sudo, (StartInMaintenanceMode) ? 1 : 0),
                 Description = Resources.Edge_Button_ActivateConfigMode
             };
             DeviceManager.ExecuteCommands(new List<RemoteCommand> { writeConfigInOriginalLocation });
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                     bSuppressErrOutput = true,
                     bNoExpectedExitValue = true,
                     CmdType = ConnectionType.SSH,
-                    SSHCommand = string.Format("grep '{1}' {0}.cfg && ({2} sed -i '/{1}/ s/\\(^.*{1}.*\\)/{1}={3}/' {0}.cfg) || ({2} sed -i '/\\[CmpEdgeGateway\\]/ s/\\(^.*$\\)/\\1\\n{1}={3}/' {0}.cfg)", configFile, configValueToFind, DeviceManager.Login_Sudo, (StartInMaintenanceMode) ? 1 : 0),
+                    SSHCommand = string.Format("grep '{1}' {0}.cfg && ({2} sed -i '/{1}/ s/\\(^.*{1}.*\\)/{1}={3}/' {0}.cfg) || (grep '\\[CmpEdgeGateway\\]' {0}.cfg && ({2} sed -i '/\\[CmpEdgeGateway\\]/ s/\\(^.*$\\)/\\1\\n{1}={3}/' {0}.cfg))", configFile, configValueToFind, DeviceManager.Login_Sudo, (StartInMaintenanceMode) ? 1 : 0),
                     Description = Resources.Edge_Button_ActivateConfigMode
                 };
                 commands.Add(writeConfigInOriginalLocation);
@@ -453,14 +453,14 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// </summary>
         private string GetEdgePackageVersionGreatestLocally()
         {
-            // This is an ordinal string maximum, not a numeric version comparison. For example,
-            // "3.5.9" ranks above "3.5.10". It returns null when no packages are installable.
-            return InstallablePackages.Select(pckg => pckg.Version).Max();
+            // Versions are compared as numbers, so "3.5.10" ranks above "3.5.9". It returns null
+            // when no packages are installable.
+            return InstallablePackages.Select(pckg => pckg.Version).OrderBy(version => version, Comparer<string>.Create(TargetVisualization.CompareVersions)).LastOrDefault();
         }
 
         /// <summary>
         /// Called through MessageService. It offers the Edge install only when the local maximum
-        /// version is greater than the installed one, comparing strings culture-sensitively.
+        /// version is greater than the installed one, comparing versions as numbers.
         /// </summary>
         private void CheckInstallEdgeGateway()
         {
@@ -488,8 +488,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             if (remotePackage != null)
             {
                 // A remote version equal to or greater than the local one suppresses the dialog.
-                if (string.Compare(remotePackage.Version, localVersion) > 0 ||
-                    string.Compare(remotePackage.Version, localVersion) == 0)
+                if (TargetVisualization.CompareVersions(remotePackage.Version, localVersion) > 0 ||
+                    TargetVisualization.CompareVersions(remotePackage.Version, localVersion) == 0)
                 {
                     return;
                 }

@@ -128,7 +128,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         }
 
         // compares the numeric part of package versions, falls back to a text compare
-        private static int CompareVersions(string version, string minVersion)
+        internal static int CompareVersions(string version, string minVersion)
         {
             Version parsed;
             Version parsedMin;

@@ -127,8 +127,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             List<RemoteCommand> cmds = PackageInstallCommand_InstallPackage;
             DeviceManager.ExecuteCommands(cmds);
 
-            // Every step ends in "|| true", so a failing step still exits with 0. A false result
-            // here mostly comes from an SSH failure or a timeout.
+            // The preparation steps end in "|| true", so a failing preparation step still exits with 0.
+            // A false result here comes from a failing install.sh, an SSH failure or a timeout.
             return cmds.All(cmd => cmd.Exitcode == 0);
         }
 
@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
                 cmds.Add(cmd);
 
-                string cmdInstallPackage = string.Format("{0}  ~/.3sdpkg/install.sh -i {1} || true", DeviceManager.Login_Sudo, DeviceManager.Package_Directory_Device + Path.GetFileName(package));
+                string cmdInstallPackage = string.Format("{0}  ~/.3sdpkg/install.sh -i {1}", DeviceManager.Login_Sudo, DeviceManager.Package_Directory_Device + Path.GetFileName(package));
                 cmd = new RemoteCommand
                 {
                     CmdType = ConnectionType.SSH,

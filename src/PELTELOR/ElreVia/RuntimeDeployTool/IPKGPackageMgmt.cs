@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             {
                 CmdType = ConnectionType.SSH,
                 Description = Resources.PackageManager_RefreshPackageList,
-                SSHCommand = $"{DeviceManager.Login_Sudo} $(which ipkg || which opkg) list",
+                SSHCommand = $"{DeviceManager.Login_Sudo} $(which ipkg || which opkg) list_installed",
                 bCancelOnErrorOutput = false,
                 bCancelOnExitValue = false,
                 bSuppressStdOutput = true
@@ -116,8 +116,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 foreach (string line in lines)
                 {
                     Package pkg = new Package();
-                    // Any line with "name - version" counts as installed, because list output has
-                    // no status column.
+                    // Any line with "name - version" counts as installed, because only installed
+                    // packages are listed.
                     Regex r = new Regex("([^\\s]+) - ([^\\s]+)(.*)");
                     if (r.IsMatch(line))
                     {
@@ -174,7 +174,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// <summary>
         /// Group 1 is the arch name and group 2 its priority, e.g. "arch arm 16" yields "arm".
         /// </summary>
-        private string ArchLineRegex { get { return @"arch\s(\w+)\s([0-9]+)"; } }
+        private string ArchLineRegex { get { return @"arch\s([\w-]+)\s([0-9]+)"; } }
 
         public bool DoRemovePackage(string packageName)
         {

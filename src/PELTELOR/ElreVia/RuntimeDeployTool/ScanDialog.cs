@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             // could not run the invoked call.
             if (!stopThread)
             {
-                this.Invoke((MethodInvoker)(() => ScanComplete()));
+                this.BeginInvoke((MethodInvoker)(() => ScanComplete()));
             }
         }
 

@@ -20,9 +20,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         }
 
         /// <summary>
-        /// Never assigned, so it holds the default enum value rather than SysV.
+        /// Identifies this init system as SysV.
         /// </summary>
-        public InitProcessType InitProcessType {get;}
+        public InitProcessType InitProcessType {get;} = InitProcessType.SysV;
         public static string DisplayName => "SysV";
 
         public RemoteCommand LogsCommand(string package, bool requiresRoot)

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 bSuppressStdOutput = true,
                 SSHCommand = requiresRoot
                         ? $"{Device.DeviceManager.Login_Sudo} journalctl -u {package.ToLower()} | tail -n 1500;"
-                        : $"journalctl -u {package.ToLower()} | tail -n 1500;"
+                        : $"journalctl --user -u {package.ToLower()} | tail -n 1500;"
             };
         }
 

@@ -342,6 +342,10 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 {
                     return string.Format("snap.{0}.{0}", Package_Name);
                 }
+                if (InitProcess == InitProcess.Systemd)
+                {
+                    return Package_Name;
+                }
                 return string.Format("/etc/init.d/{0}", Package_Name);
             }
         }
@@ -885,21 +889,21 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                 {
                     cmdPackageInstallInstall.SSHCommand  = string.Format("{0} dpkg --force-confdef --force-confold -i {1} || true",
                         Login_Sudo, 
-                        Package_Directory_Target + Path.GetFileName(strFilename)
+                        ShellArgument.Quote(Package_Directory_Target + Path.GetFileName(strFilename))
                     );
                 }
                 else if (PackageType == PackageType.IPKG)
                 {
                     cmdPackageInstallInstall.SSHCommand = string.Format("(which ipkg && {0} $(which ipkg) install {1} -force-defaults -force-downgrade) || (which opkg && {0} $(which opkg) install {1} --force-reinstall --force-downgrade)",
                         Login_Sudo,
-                        Package_Directory_Target + Path.GetFileName(strFilename)
+                        ShellArgument.Quote(Package_Directory_Target + Path.GetFileName(strFilename))
                     );
                 }
                 else if (PackageType == PackageType.SNAP)
                 {
                     cmdPackageInstallInstall.SSHCommand = string.Format("{0} snap install --devmode {1} 1>/dev/null || true",
                         Login_Sudo,
-                        Package_Directory_Target + Path.GetFileName(strFilename)
+                        ShellArgument.Quote(Package_Directory_Target + Path.GetFileName(strFilename))
                     );               
                 }
                 cmdPackageInstallInstall.ExpectedExitValue = 0;

@@ -75,11 +75,15 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         internal string SrtsStartStopUnit(string stCommandName)
         {
             // A snap service unit is named snap.<app>.<app>, e.g. "srts_1" gives
-            // "snap.srts_1.srts_1"; every other case uses the init script path, e.g.
-            // "/etc/init.d/srts_1".
+            // "snap.srts_1.srts_1"; other systemd installs use the service name itself, and
+            // every other case uses the init script path, e.g. "/etc/init.d/srts_1".
             if (InitProcess == InitProcess.Systemd && PackageType == PackageType.SNAP)
             {
                 return String.Format("snap.{0}.{0}", stCommandName);
+            }
+            else if (InitProcess == InitProcess.Systemd)
+            {
+                return stCommandName;
             }
             else
             {

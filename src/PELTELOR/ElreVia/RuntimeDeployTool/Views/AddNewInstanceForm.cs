@@ -68,10 +68,11 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 VirtualControl selectedControl = controls.Find(ctrl => ctrl.ProductName == dgv_images.SelectedRows[0].Cells[0].Value.ToString());
                 InstanceName = tb_instancename.Text;
                 ProductType = selectedControl.ProductType;
-                // If several images share the selected version, the last one wins.
+                // The image must match both the selected version and the architecture in column 2.
                 foreach(Image i in selectedControl.InstalledImages)
                 {
-                    if(i.Version == dgv_images.SelectedRows[0].Cells[1].Value.ToString())
+                    if(i.Version == dgv_images.SelectedRows[0].Cells[1].Value.ToString()
+                        && DeviceUtils.ArchToString(i.Architecture) == dgv_images.SelectedRows[0].Cells[2].Value.ToString())
                     {
                         Image = i;
                     }

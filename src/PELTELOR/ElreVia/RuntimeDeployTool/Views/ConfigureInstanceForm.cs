@@ -71,7 +71,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
         {
             // Ignores a repeated click while a send runs. When disconnected it does nothing and
             // leaves the dialog open.
-            if (bUpdateInProgress || !MainEditor.isConnected)
+            if (bUpdateInProgress || !MainEditor.isConnected || propertyGrid1.SelectedObject == null)
                 return;
             bUpdateInProgress = true;
 

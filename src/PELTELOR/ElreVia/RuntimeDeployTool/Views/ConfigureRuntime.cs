@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                                 {
                                     versionstring = versionstring.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries)[0].Trim();
                                 }
-                                Version.TryParse(versionstring, out packageversion);
+                                if (!Version.TryParse(versionstring, out packageversion)) packageversion = new Version();
                             }
                         }
                     } while (line != null);

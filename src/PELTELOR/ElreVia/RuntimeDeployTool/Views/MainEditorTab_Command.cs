@@ -144,7 +144,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 //"Run in maintenance mode" is enabled only if single instance is selected and that instance is a Gateway and it's idle.
                 if (dataGridView1.SelectedRows.Count == 1 && kvp.Key.ToString() == dataGridView1.SelectedRows[0].Cells[0].Value.ToString() && kvp.Value.ProductType == ProductType.Gateway)
                 {
-                    if (kvp.Value.Status.ToString() == Resources.InstanceStatus_Idle)
+                    if (kvp.Value.Status.ToString() != "Running")
                     {
                         bt_runinmaintenancemode.Enabled = true;
                     }

@@ -43,6 +43,20 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
+        public void TheConnectButtonFollowsTheUserNameTypedLast()
+        {
+            var tab = TestHost.Find<MainEditorTab_Communication>(editor).First();
+            var connect = TestHost.Get<Button>(tab, "bt_connect");
+            TestHost.Get<TextBox>(tab, "tb_username").Text = "";
+            TestHost.Get<TextBox>(tab, "tb_ipaddress").Text = TestHost.DeviceAddress;
+            TestHost.Get<TextBox>(tab, "tb_password").Text = TestHost.DevicePassword;
+            Assert.False(connect.Enabled);
+
+            TestHost.Get<TextBox>(tab, "tb_username").Text = TestHost.DeviceUser;
+            Assert.True(connect.Enabled);
+        }
+
+        [Fact]
         public void AWrongPasswordEndsInAMessageAndNoConnection()
         {
             Host.Messages.Messages.Clear();

@@ -88,6 +88,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
                 var fileName = Path.GetFileName(keyFile);
                 cb_sshkey.Items.Add(fileName);
             }
+            OnSshKeyIndexChanged();
         }
 
         public void RefreshConnectedText(bool isConnected)
@@ -272,7 +273,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             val_version.Text = info.DistVersion;
             val_python.Text = info.HasPython ? Resources.Text_Yes : Resources.Text_No;
             val_api.Text = info.TheVersion;
-            val_pckg_mgr.Text = string.Join(", ", info.PackageManagers?.Select(mgr => mgr.DisplayName));
+            val_pckg_mgr.Text = info.PackageManagers == null ? "" : string.Join(", ", info.PackageManagers.Select(mgr => mgr.DisplayName));
             val_engine.Text = DeviceUtils.ContainerEngineToString(info.ContainerEngine);
             val_init.Text = string.Join(", ", info.InitProcesses?.Select(prc => GeneralUtils.GetInitProcessDisplayName(prc)));
             val_container_arch.Text = DeviceUtils.ArchToString(info.ContainerArch);
@@ -628,6 +629,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             // 
             resources.ApplyResources(this.tb_username, "tb_username");
             this.tb_username.Name = "tb_username";
+            this.tb_username.TextChanged += new System.EventHandler(this.tb_ipaddress_TextChanged);
             // 
             // label5
             // 

@@ -187,7 +187,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             get { return _deps; }
             // Dependencies are checked before validateConfig so the OK button sees the updated
             // validDep.
-            set { _deps = value; checkDependencies(); validateConfig(); }
+            set { _deps = value; checkDependencies(); checkAutostart(); validateConfig(); }
         }
         #endregion
 
@@ -274,7 +274,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
             var startInstancesForCyclicDependencies = new List<String> { configureInstanceForm.InstanceName };
             // The cycle search starts from this instance's name and resolves each dependency
             // through the main editor.
-            isValidAutostart = !StartInstanceUtils.CheckForCircularDependencies(startInstancesForCyclicDependencies.ToArray(), new Func<string, InstanceConfig>(mainEditor.GetInstanceConfigByName));
+            isValidAutostart = !StartInstanceUtils.CheckForCircularDependencies(startInstancesForCyclicDependencies.ToArray(), new Func<string, InstanceConfig>(name => name == configureInstanceForm.InstanceName ? propertiesToInstanceConfig() : mainEditor.GetInstanceConfigByName(name)));
         }
 
         private void checkDependencies()

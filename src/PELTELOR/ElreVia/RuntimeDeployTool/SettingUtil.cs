@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 namespace PELTELOR.ElreVia.RuntimeDeployTool
 {
     /// <summary>
-    /// Works on raw key=value lines. Keys are found by substring, not by exact key.
+    /// Works on raw key=value lines. Keys are matched by the whole name before the first "=".
     /// </summary>
     public static class SettingUtil
     {
@@ -15,9 +15,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// <param name="settingName">Name of the setting which should be deleted </param>
         public static void DeleteSettingValue(List<string> settingFileLines, string settingName)
         {
-            // Contains also matches the name inside another key or a value. Only the first
-            // matching line is removed.
-            int index = settingFileLines.FindIndex(line => line.Contains(settingName));
+            // Only the first line with the name is removed.
+            int index = settingFileLines.FindIndex(line => line.Split('=')[0].Trim() == settingName);
             if (index != -1)
             {
                 settingFileLines.RemoveAt(index);
@@ -44,7 +43,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// <param name="settingName">Name of the setting which should be extracted</param>
         public static string ExtractSettingValue(List<string> settingFileLines, string settingName)
         {
-            var settingLine = settingFileLines.Find(line => line.Contains(settingName));
+            var settingLine = settingFileLines.Find(line => line.Split('=')[0].Trim() == settingName);
             // A missing line gives "".
             if (string.IsNullOrWhiteSpace(settingLine))
             {

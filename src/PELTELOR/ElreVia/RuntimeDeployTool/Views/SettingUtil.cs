@@ -4,18 +4,17 @@ using System.Text.RegularExpressions;
 namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
 {
     /// <summary>
-    /// Settings are held as "name=value" lines and matched by substring, so a name contained in
-    /// another setting name or value can hit the wrong line.
+    /// Settings are held as "name=value" lines and matched by the whole name before the first "=".
     /// </summary>
     public static class SettingUtil
     {
 
         public static void DeleteSettingValue(List<string> settingFileLines, string settingName)
         {
-            // Only the first line containing the name is removed; later duplicates stay.
+            // Only the first line with the name is removed; later duplicates stay.
             var lineIndex = settingFileLines.FindIndex(delegate (string line)
             {
-                return line.Contains(settingName);
+                return line.Split('=')[0].Trim() == settingName;
             });
 
             if (lineIndex != -1)
@@ -36,7 +35,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Views
         {
             var foundLine = settingFileLines.Find(delegate (string line)
             {
-                return line.Contains(settingName);
+                return line.Split('=')[0].Trim() == settingName;
             });
 
             // Missing setting and blank line both return an empty string, never null.

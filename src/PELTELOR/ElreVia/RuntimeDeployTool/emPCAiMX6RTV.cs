@@ -141,8 +141,11 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         public override void SetInstallablePackages(DeviceInfo deviceInfo)
         {
             base.SetInstallablePackages(deviceInfo);
-            // Dereferences RTV without a null check, unlike SetIsInstallable and IsAvailable.
-            RTV.SetInstallablePackages(deviceInfo);
+            // RTV is only used when it was found, as in SetIsInstallable and IsAvailable.
+            if (RTV != null)
+            {
+                RTV.SetInstallablePackages(deviceInfo);
+            }
         }
 
         public override void SetIsInstallable(DeviceInfo deviceInfo)

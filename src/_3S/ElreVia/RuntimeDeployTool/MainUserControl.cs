@@ -306,7 +306,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 				}
 				catch {
 					// Any exception skips the file without adding to either list.
-					Debugger.Break();
+					if (Debugger.IsAttached) {
+						Debugger.Break();
+					}
 				}
 			}
 		}

@@ -4,9 +4,8 @@
 # test host 10.213.77.9, joined by a veth pair. rdt-scan's default route goes via the gateway, so its
 # adapter has a gateway and the scan pings the hosts of 10.213.77.0/24 only, all of it inside these
 # two namespaces. Mono's Ping resolves an address's name before it pings, so rdt-scan gets a hosts
-# file naming each host address of the subnet, .1 to .254 (`ip netns exec` puts
-# /etc/netns/rdt-scan/hosts over /etc/hosts). The broadcast address .255 stays unnamed: Mono refuses
-# a ping to it with an error that the scan's completion handler does not expect.
+# file naming each address of the subnet that the scan pings, .1 to .255 (`ip netns exec` puts
+# /etc/netns/rdt-scan/hosts over /etc/hosts).
 # Run as root: `scan-netns.sh up` (prints the test host's address and MAC) or `scan-netns.sh down`.
 set -euo pipefail
 NS=rdt-scan
@@ -30,7 +29,7 @@ up)
         ip -n $NS route add default via $GATEWAY_IP
     fi
     mkdir -p /etc/netns/$NS
-    { cat /etc/hosts; for i in $(seq 1 254); do echo "10.213.77.$i rdt-scan-$i"; done; } > /etc/netns/$NS/hosts
+    { cat /etc/hosts; for i in $(seq 1 255); do echo "10.213.77.$i rdt-scan-$i"; done; } > /etc/netns/$NS/hosts
     echo "$HOST_IP $HOST_MAC"
     ;;
 down)

@@ -47,7 +47,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
         public bool DoInstallPackage(string packagePathOnDevice, double timeout = 30000)
         {
-            Debugger.Break();
+            if (Debugger.IsAttached)
+                Debugger.Break();
             UpdateMessage.ShowMessage(string.Format("{0}", Resources.Warning_PackageMgmtInstallNotSupported.ToString()), Severity.Warning);
             return false;
         }
@@ -96,7 +97,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
                         Package pkg = new Package { };
                         //example for 3S_DPKG package in version 1.0.2.0 with revision 5:
                         //  3S_DPKG:1.0.2.0.5:3S_DPKG_1.0.2.0.5.38_generic-x86.deb
-                        Regex r = new Regex(@"(?<name>[^_.:]+):(?<version>[^:]+):(?<filename>[^:]+)");
+                        Regex r = new Regex(@"^\s*(?<name>[^\s:]+):(?<version>[^:]+):(?<filename>[^:]+)");
                         if (r.IsMatch(line))
                         {
                             Match m = r.Match(line);
@@ -686,7 +687,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 
             // A successful reply only raises the count; the addresses themselves are picked up
             // later from the ARP table that these pings fill.
-            if (e.Reply.Status == IPStatus.Success)
+            if (e.Reply != null && e.Reply.Status == IPStatus.Success)
                 result++;
         }
 

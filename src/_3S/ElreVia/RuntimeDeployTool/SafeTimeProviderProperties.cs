@@ -108,9 +108,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
                 if (line.Contains(SafeTimeProviderUtil.SETTING_TARGET_IP)) {
                     // Systemd lines are expected as Environment=NAME=value, so the value is field
                     // 2. A '#' before the first '=' marks a commented line, and then the default
-                    // is used. A line with fewer than three '='-separated fields throws
-                    // IndexOutOfRange.
-                    if (!line.Split('=')[0].Contains('#') && line.Split('=')[2].Length > 0) {
+                    // is used. A line with fewer than three '='-separated fields also gets the
+                    // default.
+                    if (!line.Split('=')[0].Contains('#') && line.Split('=').Length > 2 && line.Split('=')[2].Length > 0) {
                         TargetIP = line.Split('=')[2];
                     }
                     else {
@@ -181,7 +181,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
                 if (line.Contains(SafeTimeProviderUtil.SETTING_TARGET_IP)) {
                     // init-vars lines are NAME=value, so the value is field 1. Commented lines are
                     // not filtered here, unlike the systemd reader.
-                    if (line.Split('=')[1].Length > 0) {
+                    if (line.Split('=').Length > 1 && line.Split('=')[1].Length > 0) {
                         TargetIP = line.Split('=')[1];
                     }
                     else {

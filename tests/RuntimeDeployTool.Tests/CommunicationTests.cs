@@ -8,7 +8,7 @@ using Xunit;
 
 namespace RuntimeDeployTool.Tests
 {
-    /// <summary>The Communication tab's jobs against the device stand-in: J1-J3, J5, J6.</summary>
+    /// <summary>The Communication tab's jobs against the device stand-in.</summary>
     public class CommunicationTests : System.IDisposable
     {
         private readonly MainEditor editor = TestHost.OpenEditor();

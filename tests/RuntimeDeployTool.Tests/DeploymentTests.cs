@@ -62,7 +62,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J8_MatchingProductsAreListedWithStatusAndVersions_RefreshShowsTheDevice()
+        public void MatchingProductsAreListedWithStatusAndVersions_RefreshShowsTheDevice()
         {
             OpenAndConnect();
 
@@ -82,7 +82,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J9_InstallAProductPackageThenUpdateItToTheOtherVersion()
+        public void InstallAProductPackageThenUpdateItToTheOtherVersion()
         {
             OpenAndConnect();
 
@@ -100,7 +100,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J10_AfterARuntimeInstallTheEdgeGatewayIsOfferedAndAcceptingInstallsTheNewest()
+        public void AfterARuntimeInstallTheEdgeGatewayIsOfferedAndAcceptingInstallsTheNewest()
         {
             OpenAndConnect();
 
@@ -113,7 +113,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J12_UninstallAProductThenItIsShownAsNotInstalled()
+        public void UninstallAProductThenItIsShownAsNotInstalled()
         {
             InstallOnDevice("4.9.0.0");
             OpenAndConnect();

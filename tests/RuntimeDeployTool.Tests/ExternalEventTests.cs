@@ -10,7 +10,7 @@ using Xunit;
 
 namespace RuntimeDeployTool.Tests
 {
-    /// <summary>The host's other entry points: the external event task command (J27) and device identification matching (J28).</summary>
+    /// <summary>The host's other entry points: the external event task command and device identification matching.</summary>
     public class ExternalEventTests
     {
         [Fact]

@@ -13,7 +13,7 @@ using static RuntimeDeployTool.Tests.TestHost;
 namespace RuntimeDeployTool.Tests
 {
     /// <summary>
-    /// The services part of the Operation tab (J14-J18) against the device stand-in, with the packages
+    /// The services part of the Operation tab against the device stand-in, with the packages
     /// of stubs/delivery/make-delivery.sh, installed on the device behind the licence-runtime check
     /// (dpkg). Each test removes what it installed, also when it fails.
     /// </summary>
@@ -58,7 +58,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J14_StartAndStopServices_SelectedAndAll_StateShown()
+        public void StartAndStopServices_SelectedAndAll_StateShown()
         {
             InstallOnDevice(EdgeName, "elreviaedge_4.9.0.0_amd64.deb");
             OpenAndConnect();
@@ -81,7 +81,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J15_RemoveTheBootApplication_CommentsItOutAndRestartsTheRuntime()
+        public void RemoveTheBootApplication_CommentsItOutAndRestartsTheRuntime()
         {
             InstallOnDevice(RuntimeName, "linux/elreviacontrol_4.9.0.0_amd64.deb");
             OpenAndConnect();
@@ -97,7 +97,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J16_ViewTheLogs_RefreshShowsTheLogAsItIsNow()
+        public void ViewTheLogs_RefreshShowsTheLogAsItIsNow()
         {
             InstallOnDevice(EdgeName, "elreviaedge_4.9.0.0_amd64.deb");
             OpenAndConnect();
@@ -118,7 +118,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J17_OpenWebManagement_StartsExplorerWithTheDevicesUrl()
+        public void OpenWebManagement_StartsExplorerWithTheDevicesUrl()
         {
             InstallOnDevice(LicenseServerName, "elrevialicenseserver_4.9.0.0_amd64.deb");
             // Windows' explorer, as the plug-in starts it: here one that notes the URL it was given.
@@ -146,7 +146,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J18_SettingsOfAStoppedProductAreSavedToTheDeviceAndReadBack()
+        public void SettingsOfAStoppedProductAreSavedToTheDeviceAndReadBack()
         {
             InstallOnDevice(EdgeName, "elreviaedge_4.9.0.0_amd64.deb");
             OpenAndConnect();
@@ -172,7 +172,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J18_SettingsOfProductsThatDoNotMatchThisDevice_TheirOwnPathsSaveAndReadBack()
+        public void SettingsOfProductsThatDoNotMatchThisDevice_TheirOwnPathsSaveAndReadBack()
         {
             // The target visualisation (systemd only) and the safe time provider (x86 devices only)
             // are never listed here; their settings go the tab's way: GetEditableProperties, Save.
@@ -216,7 +216,7 @@ namespace RuntimeDeployTool.Tests
         }
 
         [Fact]
-        public void J14_AServiceThatDoesNotStartIsReported_ItStaysStopped()
+        public void AServiceThatDoesNotStartIsReported_ItStaysStopped()
         {
             // The licence server's service is the licence runtime's, which this device lacks.
             InstallOnDevice(LicenseServerName, "elrevialicenseserver_4.9.0.0_amd64.deb");

@@ -29,7 +29,7 @@ namespace RuntimeDeployTool.Tests
         }
     }
 
-    /// <summary>Communication tab: scan for devices (J4) and the additional packages dialog (J7).</summary>
+    /// <summary>Communication tab: scan for devices and the additional packages dialog.</summary>
     public class ScanAndPackagesTests
     {
         // Given by the outer run to the run inside the namespace rdt-scan: "<address> <MAC>" of the test host.

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace RuntimeDeployTool.Tests
 {
-    /// <summary>J29: the older target commands, `update update_&lt;target&gt; &lt;user&gt; &lt;address&gt; &lt;password&gt; ...`.</summary>
+    /// <summary>The older target commands, `update update_&lt;target&gt; &lt;user&gt; &lt;address&gt; &lt;password&gt; ...`.</summary>
     public class TargetTests
     {
         private static ICommand Run(string target, params string[] words)

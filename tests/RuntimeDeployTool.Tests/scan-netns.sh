@@ -1,5 +1,5 @@
 #!/bin/bash
-# Network namespaces for the scan test (J4), so that the scan never reaches this machine's network:
+# Network namespaces for the scan test, so that the scan never reaches this machine's network:
 # rdt-scan, where the scan runs, and rdt-scan-host, which holds the gateway 10.213.77.2 and the
 # test host 10.213.77.9, joined by a veth pair. rdt-scan's default route goes via the gateway, so its
 # adapter has a gateway and the scan pings the hosts of 10.213.77.0/24 only, all of it inside these

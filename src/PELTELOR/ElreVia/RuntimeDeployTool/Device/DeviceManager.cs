@@ -315,9 +315,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool.Device {
         private static Boolean TransferSession()
         {
             try {
-                var P = typeof(BaseClient).GetProperty("Session", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                var S = P.GetValue(sshClient);
-                P.SetValue(scpClient, S);
+                var sessionProperty = typeof(BaseClient).GetProperty("Session", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var session = sessionProperty.GetValue(sshClient);
+                sessionProperty.SetValue(scpClient, session);
                 return true;
             } catch (Exception) {
             }

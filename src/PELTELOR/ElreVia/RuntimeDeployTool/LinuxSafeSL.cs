@@ -35,8 +35,8 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool {
                 return;
             }
 
-            // An AMD86 device is installable without further checks. A plain X86 device
-            // additionally needs the 64-bit C library, found as libc6 or glibc.
+            // An AMD86 (i386) device is installable without further checks. Any other device
+            // additionally needs the AMD86 C library, found as libc6 or glibc.
             if (deviceInfo.DeviceArch == Architecture.AMD86) {
                 IsInstallable = true;
                 return;

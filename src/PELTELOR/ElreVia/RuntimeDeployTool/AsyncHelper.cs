@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
         /// <param name="task"> The task the await. </param>
         public static void AwaitMessageLoop(this Task task, bool bThrowException)
         {
-            AwaitMessageLoop(task, null, (CancellationTokenSource) null, bThrowException);
+            AwaitMessageLoop(task, null, null, bThrowException);
         }
 
         internal static void AwaitMessageLoop(this IAsyncResult asyncResult, bool bThrowException = true)

@@ -488,8 +488,7 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
             if (remotePackage != null)
             {
                 // A remote version equal to or greater than the local one suppresses the dialog.
-                if (TargetVisualization.CompareVersions(remotePackage.Version, localVersion) > 0 ||
-                    TargetVisualization.CompareVersions(remotePackage.Version, localVersion) == 0)
+                if (TargetVisualization.CompareVersions(remotePackage.Version, localVersion) >= 0)
                 {
                     return;
                 }

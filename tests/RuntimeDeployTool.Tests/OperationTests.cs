@@ -174,13 +174,16 @@ namespace RuntimeDeployTool.Tests
         [Fact]
         public void SettingsOfProductsThatDoNotMatchThisDevice_TheirOwnPathsSaveAndReadBack()
         {
-            // The target visualisation (systemd only) and the safe time provider (x86 devices only)
-            // are never listed here; their settings go the tab's way: GetEditableProperties, Save.
+            // The target visualisation (systemd only), the safe time provider (x86 devices only) and
+            // the Raspberry Pi runtime (by its cpuinfo model) are never listed here; their settings go
+            // the tab's way: GetEditableProperties, Save.
             Sudo("mkdir -p /etc/elreviavisualization /opt/elreviasafetimeprovider/scripts; "
                 + "printf \"[CmpVisu]\\nVisuClient.VisuAppName=App\\n\" > /etc/elreviavisualization/ELREVIAVisualizationTV.cfg; "
                 // It saves without sudo: the login user writes the file.
                 + "chown -R " + TestHost.DeviceUser + " /etc/elreviavisualization; "
-                + "printf \"TARGET_IP=10.0.0.5\\nCYCLETIME=5\\n\" > /opt/elreviasafetimeprovider/scripts/init-vars");
+                + "printf \"TARGET_IP=10.0.0.5\\nCYCLETIME=5\\n\" > /opt/elreviasafetimeprovider/scripts/init-vars; "
+                + "mkdir -p /etc/elreviacontrol; printf \"[CmpRasPi]\\nArchitecture=armv7l\\n\" > /etc/elreviacontrol/ELREVIAControl_User.cfg; "
+                + "touch /lib/ld-linux-armhf.so.3");
             try
             {
                 OpenAndConnect();
@@ -208,10 +211,15 @@ namespace RuntimeDeployTool.Tests
                 times = (SafeTimeProviderProperties)timeProvider.GetEditableProperties(enabled => { });
                 Assert.Equal(7, times.Cycletime);
                 Assert.True(times.Redundancy);
+
+                // An ARM user space with its loader: the architecture the device has is valid.
+                var pi = (RaspberryProperties)new RaspberryPi(root).GetEditableProperties(enabled => { });
+                Assert.Equal("armv7l", pi.Arch);
+                Assert.Equal("", pi.GetErrorProviderText());
             }
             finally
             {
-                Sudo("rm -rf /etc/elreviavisualization /opt/elreviasafetimeprovider");
+                Sudo("rm -rf /etc/elreviavisualization /opt/elreviasafetimeprovider /lib/ld-linux-armhf.so.3");
             }
         }
 

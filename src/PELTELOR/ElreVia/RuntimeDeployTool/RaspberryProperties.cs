@@ -22,9 +22,9 @@ namespace PELTELOR.ElreVia.RuntimeDeployTool
 			this.SetSaveEnabled = setSaveEnabled;
 			this.Instance = instance;
 
-			this.Arch = Instance.ReadArch();
 			//get lscpu cpuarch
 			Instance.GetRaspiConfiguration(out this.lscpuArch, out string _cpufamily, out this.hasLoaderArmhf, out this.hasLoaderAarch64);
+			this.Arch = Instance.ReadArch();
 			// Setting Arch in the constructor runs before this flag is true, so the initial value
 			// does not mark the properties as dirty.
 			initFinished = true;

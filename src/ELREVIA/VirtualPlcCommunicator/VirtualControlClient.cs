@@ -555,10 +555,10 @@ namespace ELREVIA.VirtualPlcCommunicator
             );
         }
 
-        public void DeployTool(string directoryPath)
+        public async Task DeployTool(string directoryPath)
         {
             // SSH: Ensure path is existing
-            _sshClient.RunCommandAsync("mkdir -p " + directoryPath);
+            await _sshClient.RunCommandAsync("mkdir -p " + directoryPath);
         }
 
         /// <summary>
